@@ -1,0 +1,4 @@
+namespace Selvedex.Bebop
+{
+    public delegate DynamicInvocation DynamicInvocationBinder(Continuity continuity, DynamicInvocationFunction invoke);
+}

@@ -1,0 +1,12 @@
+namespace Selvedex.Bebop
+{
+    internal interface ICallCoroutineSite
+	{
+		ProgramCoroutineAction CoroutineTarget { get; }
+	}
+
+	internal interface ICallReturnSite
+	{
+		ProgramObjectAction ReturnTarget { get; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace Selvedex.Bebop
+{
+    public interface ICoroutineState
+    {
+        //Predicates:
+        object ReturnValue { get; }
+        int YieldCount { get; }
+        bool IsComplete { get; }
+    }
+}

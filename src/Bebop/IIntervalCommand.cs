@@ -1,0 +1,8 @@
+namespace Selvedex.Bebop
+{
+	internal interface IIntervalCommand
+	{
+		float Interval { get; }
+		ProgramFloatFunction IntervalSource { get; }
+	}
+}

@@ -1,0 +1,8 @@
+namespace Selvedex.Bebop
+{
+	internal interface ITimeoutCommand
+	{
+		float Length { get; }
+		ProgramFloatFunction LengthSource { get; }
+	}
+}

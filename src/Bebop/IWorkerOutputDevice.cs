@@ -1,0 +1,8 @@
+namespace Selvedex.Bebop
+{
+    public interface IWorkerOutputDevice
+	{
+		void OutputDirectItem(object item);
+		void OutputLinedItem(object item);
+	}
+}

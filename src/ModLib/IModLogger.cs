@@ -1,0 +1,10 @@
+namespace Selvedex.ModLib
+{
+	/// <summary>
+	/// Exposes the log writer used by the mod.
+	/// </summary>
+	public interface IModLogger
+	{
+		ILogWriter Logger { get; }
+	}
+}
