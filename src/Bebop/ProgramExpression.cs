@@ -1,4 +1,3 @@
-using Selvedex.Bebop.Template;
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
