@@ -442,7 +442,7 @@ namespace Selvedex
             GTA.Entity entity = GetPlayerEntity();
             // The interior loads before the teleport so the player lands in a streamed interior.
             interior.Load();
-            interior.SetAmbientRadioStation();
+            interior.SetAmbientRadioStation(PlayerData.GarageRadioStation);
             // A ped uses the on-foot arrival point when there is one; a vehicle, or an interior
             // without that point, goes to ParkingSpots[spot], which throws if spot is out of
             // range.

@@ -29,7 +29,7 @@ namespace Selvedex.Core
 		public readonly double Length;
 		double ITimeout.Length => this.Length;
 
-		public LocalTimeout(double length) => this.Length = length;
+		public LocalTimeout(double intervalTime) => this.Length = intervalTime;
 
 		public LocalTimeout(double initialElapsed, double length) : base(initialElapsed) => this.Length = length;
 

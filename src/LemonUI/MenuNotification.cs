@@ -60,9 +60,9 @@ namespace Selvedex.LemonUI
         }
 
 
-        public void Show(NativeMenu menu, string text, MenuNotificationType type)
+        public void Show(NativeMenu menu, string message, MenuNotificationType type = MenuNotificationType.Default)
         {
-            Show(menu, menu.SelectedItem, text, type);
+            Show(menu, menu.SelectedItem, message, type);
         }
 
         public void Show(NativeMenu menu, NativeItem item, string text, MenuNotificationType type)

@@ -14,5 +14,6 @@ namespace Selvedex.LemonUI
         Default = 0,
         Info,
         Error,
+        Warning,
     }
 }

@@ -4,6 +4,7 @@ using System.Drawing;
 using LemonUI;
 using LemonUI.Elements;
 using LemonUI.Menus;
+using LemonUI.Tools;
 
 namespace Selvedex.LemonUI
 {

@@ -108,7 +108,7 @@ namespace Selvedex.MechanicOnCall
 			// Acquire parameters.
 			menu.Items.Clear();
 			var owner = CharacterWatch.PlayerCharacter;
-			var memberData = Main.GetPlayerData(owner, assertPolicyList: true);
+			var memberData = Main.GetPlayerData(owner, addIfNew: true);
 			var policies = memberData.Policies;
 
 			// Construct a command for each potential vehicle to send.
@@ -379,7 +379,7 @@ namespace Selvedex.MechanicOnCall
 				return false;
 			}
 			var owner = CharacterWatch.PlayerCharacter;
-			var player = Main.GetPlayerData(owner, deferSave: false);
+			var player = Main.GetPlayerData(owner, addIfNew: false);
 			var policy = player.Policies[policyIndex];
 
 			Logger?.Log($"SendToGarage: init-status({policy.Status}), policy({policy.LineItemText}), owner({PlayerId.GetIdentityOf(policy.Holder)})");
@@ -416,7 +416,7 @@ namespace Selvedex.MechanicOnCall
 		{
 			// The vehicle is accepted only if it exists and matches the policy, walkaways allowed;
 			// otherwise the search runs across the world.
-			Vehicle matched(Policy p, Vehicle v) => v?.Exists() == true && p.Matches(v, walkawayOk: true) ? v : null;
+			Vehicle matched(Policy p, Vehicle v) => v?.Exists() == true && p.Matches(v, matchDead: true) ? v : null;
 			if (matched(policy, vehicle)?.Exists() == true)
 			{
 				Logger?.Log($"SendToGarage: matched(existing-vehicle), policy({policy.LineItemText}), owner({PlayerId.GetIdentityOf(policy.Holder)})");
@@ -427,7 +427,7 @@ namespace Selvedex.MechanicOnCall
 
 		private bool TrySend_ByFind(Ped owner, Policy policy, out string message)
 		{
-			if (policy.TryFindVehicleInWorld(out Vehicle v, walkawayOk: true) && v.Exists())
+			if (policy.TryFindVehicleInWorld(out Vehicle v, matchDead: true) && v.Exists())
 			{
 				Logger?.Log($"SendToGarage: found(existing-vehicle), policy({policy.LineItemText}), owner({PlayerId.GetIdentityOf(policy.Holder)})");
 				return Send(owner, v, policy, out message);

@@ -2,6 +2,8 @@ using System;
 using System.Drawing;
 using GTA;
 using GTA.Math;
+using Selvedex.Core;
+using Selvedex.ModLib;
 
 namespace Selvedex.MechanicOnCall
 {

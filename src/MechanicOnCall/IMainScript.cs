@@ -55,7 +55,7 @@ namespace Selvedex.MechanicOnCall
         /// The default false leaves the moment of saving to the implementation; true asks for it
         /// now.
         /// </summary>
-        void SaveMemory(bool immediately = false);
+        void SaveMemory(bool writeToDisk = false);
 
         //
         // Visitation

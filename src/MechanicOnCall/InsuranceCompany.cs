@@ -229,7 +229,7 @@ namespace Selvedex.MechanicOnCall
       /// <returns></returns>
       public Boolean TryLookupPolicyHolder(Vehicle vehicle, out uint holder)
       {
-         String key = Policy.GetModelPlateKey(vehicle);
+         var key = Policy.GetModelPlateKey(vehicle);
          return this.PolicyHolderLookup.TryGetValue(key, out holder);
       }
 
@@ -330,7 +330,7 @@ namespace Selvedex.MechanicOnCall
             {
                policy.Status = vehicle == player.CurrentVehicle
                   ? PolicyState.WithOwner
-                  : PolicyState.AvailableForUse;
+                  : PolicyState.WasWithOwner;
             }
 
             if (policy.LastKnownBuild == null)
@@ -490,7 +490,7 @@ namespace Selvedex.MechanicOnCall
 
       internal Boolean VerifyInsuranceActionsAvailable(out String message)
       {
-         if (this.Main.MechanicVisit.Status != MechanicVisitStatus.Inert)
+         if (this.Main.MechanicVisit.Status != MechanicVisitState.None)
          {
             message = $"{this.Name} policy actions are unavailable until {this.Main.MechanicSpec.PrettyName}'s visit is over.";
             return false;

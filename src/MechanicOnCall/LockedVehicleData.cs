@@ -95,6 +95,14 @@ namespace Selvedex.MechanicOnCall
             this.InteriorId != 0 && this.IsInteriorDynamic && 
             this.Placement != null && Vector3Extensions.IsDisjoint(this.Placement.Position);
 
+        /// <summary>
+        /// Nearby when the placement lies within radius of position. A placement in a disjoint
+        /// dynamic interior is available only while interiorId is that same interior.
+        /// </summary>
+        public bool IsNearbyAndPlacementAvailable(Vector3 position, float radius, int interiorId) =>
+            this.Placement != null && this.Placement.Position.DistanceTo(position) <= radius &&
+            (!this.IsInDisjointDynamicInterior || this.InteriorId == interiorId);
+
         private void Reset()
         {
             Owner = 0;

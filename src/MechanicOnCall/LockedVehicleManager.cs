@@ -529,7 +529,7 @@ namespace Selvedex.MechanicOnCall
 				}
 			}
 
-			if (lockZone.WatchForSelection(PlayerCharacter.Position, pulseHintAudio: false))
+			if (lockZone.WatchForSelection(PlayerCharacter.Position))
 			{
 				// targetOption comes from this frame's search, which is None when nothing
 				// qualifies. AttemptLockChange ignores None.

@@ -377,14 +377,14 @@ namespace Selvedex.MechanicOnCall
 			// character is in use.
 			if ( PlayerData?.SubjectModel == hash )
 				return PlayerData; // Cacheo hito
-			return PlayerDatabase.GetData(hash, active: MemoryCulture.Active, addIfNew: addIfNew);
+			return PlayerDatabase.GetData(hash, culture: MemoryCulture.Active, addIfNew: addIfNew);
 		}
 
 		public PlayerData? GetPlayerData(uint ped, bool addIfNew = false)
 		{
 			if ( PlayerData?.SubjectModel == ped )
 				return PlayerData; // Cacheo hito
-			return PlayerDatabase.GetData(ped, active: MemoryCulture.Active, addIfNew: addIfNew);
+			return PlayerDatabase.GetData(ped, culture: MemoryCulture.Active, addIfNew: addIfNew);
 		}
 
 		/// <summary>
@@ -403,7 +403,7 @@ namespace Selvedex.MechanicOnCall
 			var hash = (uint)pc.Model.Hash;
 			if ( PlayerData?.SubjectModel == hash )
 				return PlayerData; // Cacheo hito
-			PlayerData = PlayerDatabase.GetData(hash, active: MemoryCulture.Active, addIfNew: true);
+			PlayerData = PlayerDatabase.GetData(hash, culture: MemoryCulture.Active, addIfNew: true);
 			Logger?.Log($"Memory: PC resolved; modelHash({hash}), identity({PlayerId.GetIdentityOf(pc)})");
 			return PlayerData;
 		}
@@ -834,13 +834,13 @@ namespace Selvedex.MechanicOnCall
 
 				// It shows up in the middle of the visit, which is a little distracting
 				// Annoying too, since having it disappear after visit end is not manual
-				if ( (MechanicVisit.Status != MechanicVisitState.Inert) && (MechanicVisit.Engine != null) )
+				if ( (MechanicVisit.Status != MechanicVisitState.None) && (MechanicVisit.Engine != null) )
 				{
 					sb.Append($"Engine:{MechanicVisit.Engine.Location}/{MechanicVisit.Engine.DoorIndex}/{MechanicVisit.Engine.DoorHinge}\n");
 				}
 			}
 
-			if ( MechanicVisit.Status != MechanicVisitState.Inert )
+			if ( MechanicVisit.Status != MechanicVisitState.None )
 			{
 				var worker = MechanicVisit.VisitWorker;
 				// PlayerData is assumed to be resolved whenever a visit is active, because
@@ -849,7 +849,7 @@ namespace Selvedex.MechanicOnCall
 				sb.Append($"status: {MechanicVisit.Task} - {MechanicVisit.Status} - ${MechanicVisit.Bill.Total}\n");
 				sb.Append($"ticks:{worker!.TotalContinues:N0} / elapse:{worker!.TotalElapsed:N0}\n");
 			}
-			else if ( Insurance.GarageVisit.Status != GarageVisitState.Inert )
+			else if ( Insurance.GarageVisit.Status != GarageVisitState.None )
 			{
 				var worker = Insurance.GarageVisit.VisitWorker;
 				var state = Insurance.GarageVisit.Status;
@@ -964,7 +964,7 @@ namespace Selvedex.MechanicOnCall
 			}
 			// The bill, estimate and debt commands are locked while a visit is in progress. Debt
 			// repayment is only offered when something is owed.
-			if ( MechanicVisit.Status == MechanicVisitState.Inert )
+			if ( MechanicVisit.Status == MechanicVisitState.None )
 			{
 				seePriorBillCommand.Enabled =
 				getEstimateCommand.Enabled = true;
@@ -1107,7 +1107,7 @@ namespace Selvedex.MechanicOnCall
 				// The worker is aborted and both the current and the next status are forced to
 				// Cancelled, so the visit's own state machine sees the cancellation on its next
 				// step and bills for partial work.
-				if ( MechanicVisit.Status != MechanicVisitState.Inert )
+				if ( MechanicVisit.Status != MechanicVisitState.None )
 				{
 					// This will be handled by the MechanicVisit itself.
 					MechanicVisit.VisitWorker!.Continuity.DeclareAbort();

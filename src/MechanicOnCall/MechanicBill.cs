@@ -376,6 +376,9 @@ namespace Selvedex.MechanicOnCall
 				case PaymentOption.SkippedByHack:
 					buf.Append($"Payment: Skipped ${Paid}\n");
 					break;
+				case PaymentOption.Pending:
+					buf.Append($"Payment: Added to debt ${Paid}\n");
+					break;
 				default:
 					buf.Append("Payment: Unresolved\n");
 					break;
@@ -384,10 +387,10 @@ namespace Selvedex.MechanicOnCall
 		}
 
 		internal string FormatBillText(int? playerMoney = null, bool healthSummary = false,
-			bool isEstimate = false, PaymentOption paymentChoice = PaymentOption.None)
+			bool isEstimate = false, PaymentOption paymentOption = PaymentOption.None)
 		{
 			var buf = new StringBuilder();
-			FormatBillHeader(buf, isEstimate, paymentChoice);
+			FormatBillHeader(buf, isEstimate, paymentOption);
 			var moneyMsg = "";
 			if (playerMoney != null)
 			{

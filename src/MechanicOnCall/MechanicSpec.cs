@@ -277,11 +277,11 @@ namespace Selvedex.MechanicOnCall
             };
             DrivingSpeed = 20f;
             DrivingStylePreset = DrivingStylePresets.Aggressive;
-            // The flag fields start from the presets here; the preset enum converts directly to
+            // The flag fields start from the presets here; the preset enum's bits are cast to
             // driving flags.
-            DrivingStyle = DrivingStylePreset;
+            DrivingStyle = (VehicleDrivingFlags)DrivingStylePreset;
             DeliveryStylePreset = DrivingStylePresets.Normal;
-            DeliveryStyle = DeliveryStylePreset;
+            DeliveryStyle = (VehicleDrivingFlags)DeliveryStylePreset;
         }
 
         internal DrivingStylePresets DrivingStylePreset;

@@ -25,7 +25,7 @@ namespace Selvedex.MechanicOnCall
 		/// Keys must match SaveSettings exactly, or saved values are silently replaced by the
 		/// current defaults on load.
 		/// </summary>
-		internal void LoadSettings(ScriptSettings file, string section)
+		internal void LoadSettings(DataFile file, string section)
 		{
 			Model = file.GetValue<string>(section, "Vehicle", Model);
 			LicensePlate = file.GetValue<string>(section, "LicensePlate", LicensePlate);
@@ -38,7 +38,7 @@ namespace Selvedex.MechanicOnCall
 			CustomColor2 = file.GetColor(section, "VehicleColor2Custom", CustomColor2);
 			Color2 = file.GetValue<VehicleColor>(section, "VehicleColor2", Color2);
 		}
-		internal void SaveSettings(ScriptSettings file, string section)
+		internal void SaveSettings(DataFile file, string section)
 		{
 			file.SetValue<string>(section, "Vehicle", Model);
 			file.SetValue<string>(section, "LicensePlate", LicensePlate);

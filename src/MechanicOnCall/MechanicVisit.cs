@@ -2306,7 +2306,7 @@ namespace Selvedex.MechanicOnCall {
 						}
 						else if (ShouldWorkUnderHood) {
 							repairDoor = Engine.DoorIndex == EngineDoorIndexOption.None ? null : PlayerVehicle.Doors[
-								Engine.DoorIndex == EngineDoorIndexOption.Front
+								Engine.DoorIndex == EngineDoorIndexOption.Hood
 									? VehicleDoorIndex.EngineDoor
 									: VehicleDoorIndex.Trunk
 								];
@@ -2540,9 +2540,7 @@ namespace Selvedex.MechanicOnCall {
 							.Call("ExpectsPayback")
 							.End
 
-						.Case(RegardLevel.Highest)
-							.Call("ExpectsPayback")
-
+						// Maximum is the Highest band; its case expects payback unless regard is at the very top.
 						.Case(RegardLevel.Maximum)
 							.If(c => this.PlayerData.Regard.IsMaximum && this.PlayerData.TestOdds(this.MechanicSpec.OddsOfFreeVisit))
 								.Call("LetsItSlide")
@@ -2686,7 +2684,7 @@ namespace Selvedex.MechanicOnCall {
 					.Await(c => {
 						// The fight also ends when the player is wasted or killed by the mechanic.
 						// A mechanic killed by the player or fleeing lowers regard further.
-						var pt = PlayerCharacter.DetectPedProblem();
+						var pt = PlayerCharacter.DetectPedProblem(Mechanic);
 						if (pt == PedProblemType.WastedByMechanic || pt == PedProblemType.KilledByMechanic) {
 							return true;
 						}

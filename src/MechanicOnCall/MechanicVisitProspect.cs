@@ -705,7 +705,7 @@ namespace Selvedex.MechanicOnCall
             if (Task == MechanicTask.Repair && !IsPlayerNearTheirVehicle(MechanicSpec.KeepWithinVisitRadius))
             {
                 Main.ShowHelp($"You must be closer to the ~b~{PlayerVehiclePhrase}~s~ for {MechanicSpec.Name} to visit.");
-                Main.Blips.IndicateWithTemporaryBlip($"Your {PlayerVehicle.GetMakeAndModelName()}", PlayerVehicle, BlipColor.Blue, useColorsPreset: true);
+                Main.Blips.IndicateWithTemporaryBlip($"Your {PlayerVehicle.GetMakeAndModelName()}", PlayerVehicle, BlipColor.Blue, flashing: true);
                 return false;
             }
             if (Task == MechanicTask.Repair && IsWorkObstructed())

@@ -14,5 +14,6 @@ namespace Selvedex.MechanicOnCall
         Waived,
         Interrupted,
         SkippedByHack,
+        Pending,
     }
 }

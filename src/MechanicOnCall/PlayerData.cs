@@ -189,7 +189,7 @@ namespace Selvedex.MechanicOnCall
             bill.MarkPaid();
             // The payment option mirrors the billing hack so the stored bill matches whether debt
             // was actually added.
-            string flatBill=bill.FormatBillText(null,Main.Hacks.ShowHealthOnBill,breakLine:false,paymentOption:Main.Hacks.SkipBilling ? PaymentOption.None : PaymentOption.Pending);
+            string flatBill=bill.FormatBillText(null,Main.Hacks.ShowHealthOnBill,paymentOption:Main.Hacks.SkipBilling ? PaymentOption.None : PaymentOption.Pending);
 
             RememberBill(flatBill);
 

@@ -10,6 +10,8 @@ namespace Selvedex.MechanicOnCall
         Low = 40, 
         Neutral = 60,
         High = 80,
-        Highest = 100
+        Highest = 100,
+        // The top of the Highest band, where RegardValue.IsMaximum tells it apart.
+        Maximum = Highest
     }
 }

@@ -108,7 +108,7 @@ namespace Selvedex.MechanicOnCall
         /// </summary>
         internal void HideMenus() => HacksMenu.Visible = false;
 
-        internal void TeardownMenus (LemonUI.ObjectPool luiObjectPool)
+        internal void TeardownMenus (global::LemonUI.ObjectPool luiObjectPool)
         {
             // Removes the menu from the pool only if it was created.
             if (HacksMenu != null) luiObjectPool.Remove(HacksMenu);
@@ -129,7 +129,7 @@ namespace Selvedex.MechanicOnCall
         {
             ScriptHacks Hacks = this;
 
-            LemonUI.ObjectPool luiObjectPool = Script.LuiObjectPool;
+            global::LemonUI.ObjectPool luiObjectPool = Script.LuiObjectPool;
 
             // Top-level menu for controling the mod.
 
@@ -138,7 +138,7 @@ namespace Selvedex.MechanicOnCall
             if (Config.SafeMode)
             {
                 // In safe mode the banner is a plain red rectangle, which marks the menu visually.
-                HacksMenu.Banner = new LemonUI.Elements.ScaledRectangle(new PointF(0f, 0f), new SizeF(100f, 100f))
+                HacksMenu.Banner = new global::LemonUI.Elements.ScaledRectangle(new PointF(0f, 0f), new SizeF(100f, 100f))
                 { Color = Color.Red };
             }
 
@@ -181,7 +181,7 @@ namespace Selvedex.MechanicOnCall
             {
                 // Aborting only makes sense while a visit is running. Otherwise the tester gets a
                 // message and nothing changes.
-                if (MechanicVisit.Status != MechanicVisitState.NotInVisit)
+                if (MechanicVisit.Status != MechanicVisitState.None)
                 {
                     // The worker is aborted before the status changes. Both NextStatus and Status
                     // are set to Interrupted so that no pending transition replaces the
@@ -227,7 +227,7 @@ namespace Selvedex.MechanicOnCall
                 // The preset and the active style are both set, so the choice applies now and is
                 // kept as the preset the menu reads back on open.
                 MechanicSpec.DrivingStylePreset = drivingItem.SelectedItem;
-                MechanicSpec.DrivingStyle = drivingItem.SelectedItem;
+                MechanicSpec.DrivingStyle = (VehicleDrivingFlags)drivingItem.SelectedItem;
             };
 
             HacksMenu.Add(drivingItem);
@@ -247,7 +247,7 @@ namespace Selvedex.MechanicOnCall
             {
                 // Mirrors the driving item, but for the delivery style and its preset.
                 MechanicSpec.DeliveryStylePreset = deliveryItem.SelectedItem;
-                MechanicSpec.DeliveryStyle = deliveryItem.SelectedItem;
+                MechanicSpec.DeliveryStyle = (VehicleDrivingFlags)deliveryItem.SelectedItem;
 
             };
 

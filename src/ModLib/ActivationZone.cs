@@ -4,6 +4,8 @@ using System.Windows.Forms;
 using GTA;
 using GTA.Math;
 using GTA.UI;
+using Control = GTA.Control;
+using Screen = GTA.UI.Screen;
 
 namespace Selvedex.ModLib
 {
@@ -130,6 +132,12 @@ namespace Selvedex.ModLib
 			{
 				return TargetEntity?.Exists() == true && TargetEntity.IsAlive;
 			}
+		}
+
+		public bool TryGetExtantAndAliveTargetEntity<T>(out T entity) where T : Entity
+		{
+			entity = IsTargetEntityExtantAndAlive ? TargetEntity as T : null;
+			return entity != null;
 		}
 
 		public bool DrawMarker;

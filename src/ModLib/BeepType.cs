@@ -11,5 +11,8 @@ namespace Selvedex.ModLib
 
         Tick,
         Tock,
+
+        PressingUp,
+        Exit,
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using GTA;
 using GTA.Math;
 using GTA.Native;
-using Selvedex.Native;
 
 namespace Selvedex.ModLib;
 

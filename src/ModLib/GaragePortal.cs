@@ -20,11 +20,11 @@ namespace Selvedex.ModLib
 			}
 		}
 
-		public GaragePortal(string name, float x, float y, float z, float heading, bool onFootOnly, float radius)
+		public GaragePortal(string id, float x, float y, float z, float heading, bool onFoot, float radius = 2.5f)
 			: base(x, y, z, heading, radius)
 		{
-			Name = name;
-			IsOnFootOnly = onFootOnly;
+			Name = id;
+			IsOnFootOnly = onFoot;
 		}
 	}
 }

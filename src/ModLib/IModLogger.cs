@@ -1,3 +1,5 @@
+using Selvedex.Core;
+
 namespace Selvedex.ModLib
 {
 	/// <summary>

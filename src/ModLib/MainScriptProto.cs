@@ -426,7 +426,7 @@ namespace Selvedex.ModLib
             }
 
             // set a new frame timer if requested
-            FrameTimer = Config.FrameTimerOption == FrameTimerOption.System
+            FrameTimer = Config.FrameTimerOption == FrameTimerOptions.SystemFrameTimer
                 ? (IFrameTimer)new SystemFrameTimer()
                 : GameFrameTimer.Instance;
 
@@ -577,6 +577,14 @@ namespace Selvedex.ModLib
 
                 case BeepType.Tock:
                     Audio.PlaySoundFrontendAndForget("NAV_UP_DOWN", "HUD_FRONTEND_DEFAULT_SOUNDSET");
+                    break;
+
+                case BeepType.PressingUp:
+                    Audio.PlaySoundFrontendAndForget("SELECT", "HUD_FRONTEND_DEFAULT_SOUNDSET");
+                    break;
+
+                case BeepType.Exit:
+                    Audio.PlaySoundFrontendAndForget("BACK", "HUD_FRONTEND_DEFAULT_SOUNDSET");
                     break;
             }
         }

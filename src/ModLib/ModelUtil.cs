@@ -17,9 +17,9 @@ namespace Selvedex.ModLib
         {
             return Function.Call<Boolean>(Hash.HAS_MODEL_LOADED, id);
         }
-        public static void MarkAsNoLongerNeeded(int id)
+        public static void MarkAsNoLongerNeeded(int hashKey)
         {
-            Function.Call(Hash.SET_MODEL_AS_NO_LONGER_NEEDED, id);
+            Function.Call(Hash.SET_MODEL_AS_NO_LONGER_NEEDED, hashKey);
         }
     }
 }

@@ -12,5 +12,7 @@ namespace Selvedex.ModLib
         Fleeing,
         Fighting,
         FightingPlayer,
+        WastedByMechanic,
+        KilledByMechanic,
     }
 }

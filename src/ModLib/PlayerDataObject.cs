@@ -11,8 +11,8 @@ namespace Selvedex.ModLib
 		/// changes the result.
 		/// </summary>
 		public bool IsOfPlayer => SubjectModel == Game.Player.Character.Model.Hash;
-		public abstract void Load(ScriptSettings file, string section);
-		public abstract void Save(ScriptSettings file, string section);
+		public abstract void Load(DataFile file, string section);
+		public abstract void Save(DataFile file, string section);
 		public bool IsMarkedToSave { get; private set; } = false;
 		public PlayerDataObject(uint subject) 
         {

@@ -67,13 +67,13 @@ public static class PlayerId
         return BlipColor.White;
     }
 
-    public static string GetNameTermOf(uint ped, string defaultTerm)
+    public static string GetNameTermOf(uint ped, string @default)
     {
         PlayerIdentity id = GetIdentityOf(ped);
-        return (id == PlayerIdentity.Unknown || id == PlayerIdentity.Custom) ? defaultTerm : id.ToString();
+        return (id == PlayerIdentity.Unknown || id == PlayerIdentity.Custom) ? @default : id.ToString();
     }
 
-    public static string GetNameTermOf(Ped ped, string defaultTerm)
+    public static string GetNameTermOf(this Ped ped, string defaultTerm)
     {
         PlayerIdentity id = GetIdentityOf(ped);
         return (id == PlayerIdentity.Unknown || id == PlayerIdentity.Custom) ? defaultTerm : id.ToString();

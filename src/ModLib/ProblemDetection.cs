@@ -10,7 +10,7 @@ namespace Selvedex.ModLib
         /// <summary>
         /// Checks run in priority order: missing, dead, fleeing, fighting; the first match wins.
         /// </summary>
-        public static PedProblemType DetectPedProblem(Ped p)
+        public static PedProblemType DetectPedProblem(this Ped p, Ped mechanic = null)
         {
             if (p == null || !p.Exists())
             {
@@ -20,6 +20,8 @@ namespace Selvedex.ModLib
             {
                 // Dead peds are split by whether the player's character was the killer.
                 if (p.Killer == Game.Player.Character) { return PedProblemType.KilledByPlayer; }
+                // The player's character is wasted by the mechanic; any other ped is killed by it.
+                else if (mechanic != null && p.Killer == mechanic) { return p == Game.Player.Character ? PedProblemType.WastedByMechanic : PedProblemType.KilledByMechanic; }
                 else { return PedProblemType.Dead; }
             }
             else if (p.IsFleeing)
@@ -44,7 +46,7 @@ namespace Selvedex.ModLib
             }
         }
 
-        public static VehicleProblemType DetectVehicleProblem(Vehicle v)
+        public static VehicleProblemType DetectVehicleProblem(this Vehicle v)
         {
             // A null or missing vehicle is reported separately from a wrecked one.
             if (v == null || !v.Exists())

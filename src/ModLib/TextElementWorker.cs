@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using GTA.UI;
 using Selvedex.Bebop;
+using Selvedex.Core;
 using Font = GTA.UI.Font;
 
 namespace Selvedex.ModLib;
@@ -26,7 +27,7 @@ public sealed class TextElementWorker
     public TextElementWorker(WorkSite Bebop, string name)
     {
         // Uses the highest priority and runs as a daemon.
-        MyWorker = Bebop.Add(new()
+        MyWorker = Bebop.Add(new Worker()
         {
             Name = name,
             IsDaemon = true,
@@ -54,7 +55,7 @@ public sealed class TextElementWorker
     public void Hide()
         => MyWorker.Reset();
 
-    public void BindScreenPosition(ResolutionWatcher detector, Func<ScreenInfo, PointF> handler)
+    public void BindScreenPosition(ResolutionWatcher detector, Func<ScreenMetrics, PointF> handler)
     {
         // The position is computed now and again on each resolution change. The subscription is
         // never removed.
@@ -94,7 +95,7 @@ public sealed class TextElementWorker
         MyWorker.Program(Start =>
         {
             Start
-            .Cycle()
+            .Cycle(0)
             .Do(c =>
             {
                 TextElement.ScaledDraw();

@@ -63,7 +63,7 @@ namespace Selvedex.ModLib
             return (v?.Mods?.LicensePlate ?? "").Replace(" ", "_");
         }
 
-        public static string GetFilenameStyleLicensePlate(string plate)
+        public static string GetFilenameStyleLicensePlate(this string plate)
         {
             return (plate ?? "").Replace(" ", "_");
         }
@@ -129,14 +129,14 @@ namespace Selvedex.ModLib
         /// Determines whether the vehicle is moving (a little over a slight speed).
         /// </summary>
         /// <param name="v">The vehicle.</param>
-        /// <param name="overSpeed">The speed to be greater than, default +0.01f.</param>
+        /// <param name="epsilon">The speed to be greater than, default +0.01f.</param>
         /// <returns>
         ///   <c>true</c> if the specified vehicle is moving; otherwise, <c>false</c>.
         /// </returns>
-        public static bool IsMoving(this Vehicle v, float overSpeed = 0.01f)
+        public static bool IsMoving(this Vehicle v, float epsilon = 0.01f)
         {
             // Strictly greater, so a vehicle at exactly the threshold counts as stopped.
-            return v.Speed > overSpeed;
+            return v.Speed > epsilon;
         }
 
         /// <summary>
