@@ -50,11 +50,6 @@ namespace GTA.Math
 		public override readonly bool Equals(object obj) => obj is Vector3 other && Equals(other);
 		public override readonly int GetHashCode() => X.GetHashCode() ^ (Y.GetHashCode() << 2) ^ (Z.GetHashCode() >> 2);
 
-		public override readonly string ToString() => ToString(CultureInfo.CurrentCulture);
-
-		public readonly string ToString(IFormatProvider provider)
-		{
-			return string.Format(provider, "X:{0} Y:{1} Z:{2}", X, Y, Z);
-		}
+		public override readonly string ToString() => string.Format(CultureInfo.CurrentCulture, "X:{0} Y:{1} Z:{2}", X, Y, Z);
 	}
 }

@@ -260,6 +260,7 @@ namespace StandIn
 		// Jenkins one-at-a-time over the lower-cased name, as the game hashes model names.
 		internal static int HashOf(string name)
 		{
+			if (name == null) return 0;
 			uint hash = 0;
 			foreach (char c in name.ToLowerInvariant())
 			{
