@@ -8,4 +8,6 @@ dotnet build src/Selvedex.MechanicOnCall.csproj -c Release -nologo -v q >&2
 scripts=${1:-run/scripts}
 mkdir -p "$scripts"
 cp src/bin/Release/net48/Selvedex.MechanicOnCall.dll src/bin/Release/net48/LemonUI.SHVDN3.dll src/bin/Release/net48/iFruitAddon2.dll "$scripts/"
+# The settings file ships with its defaults; one already in the scripts folder is kept.
+[ -e "$scripts/Selvedex.MechanicOnCall.INI" ] || cp src/Selvedex.MechanicOnCall.INI "$scripts/"
 exec mono stubs/Host/bin/Release/net48/ScriptHost.exe "$scripts"

@@ -873,6 +873,8 @@ namespace Selvedex.MechanicOnCall
 		{
 			lockZone.ClearTarget();
 			isInLockCooldown = true;
+			// The index of locked vehicles (and the policy status) is kept in the memory file.
+			Main.SaveMemory(writeToDisk: false);
 		}
 
 		#endregion

@@ -145,9 +145,9 @@ namespace Selvedex.MechanicOnCall
 			(e.Shift == shft);
 
 		/// <summary>
-		/// The hotkey is ignored while any menu is open, while the phone control is disabled, or
-		/// while the player has no control, so it cannot open a menu over a cutscene or another
-		/// menu. F10 works only in debug mode.
+		/// The hotkey is ignored while any other menu is open, while the phone control is disabled,
+		/// or while the player has no control, so it cannot open a menu over a cutscene or another
+		/// menu; while the main menu is open it closes it. F10 works only in debug mode.
 		/// </summary>
 		void OnScriptKeyDown(object sender, KeyEventArgs e)
 		{
@@ -157,7 +157,7 @@ namespace Selvedex.MechanicOnCall
 				(Config.DebugMode && MatchKey(e, Keys.F10, false))
 			)
 			{
-				if ( IsAnyMenuOpen ) return;
+				if ( IsAnyMenuOpen && !mainMenu!.Visible ) return;
 				if ( !Game.IsControlEnabled(GTA.Control.Phone) )
 					return;
 				if ( !Game.Player.CanControlCharacter )

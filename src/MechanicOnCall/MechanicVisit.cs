@@ -2534,6 +2534,7 @@ namespace Selvedex.MechanicOnCall {
 							.Call("ExpectsPayback")
 							.End
 
+						.Case(RegardLevel.Neutral)
 						.Case(RegardLevel.High)
 							.Begin
 							.Do(c => Mechanic.PlayAmbientSpeech(MechanicSpec.SpeechForInsult))

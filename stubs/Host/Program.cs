@@ -89,6 +89,9 @@ namespace ScriptHost
 				case "spawn":
 					Host.SpawnPlayerVehicle(rest);
 					break;
+				case "enter":
+					Host.EnterParkedVehicle(rest);
+					break;
 				case "damage":
 					Host.DamagePlayerVehicle(float.Parse(rest, CultureInfo.InvariantCulture));
 					break;

@@ -442,13 +442,15 @@ namespace GTA
 		public Entity Owner { get; }
 		public bool IsValid => Owner != null && Owner.Exists();
 
-		// Bones sit on the owner; a bonnet or engine is at its front, a boot at its rear.
+		// Bones sit on the owner; a bonnet or engine is at its front, a boot at its rear, a left wheel at that corner.
 		public Vector3 Position
 		{
 			get
 			{
 				if (name.Contains("bonnet") || name.Contains("engine")) return Owner.FrontPosition;
 				if (name.Contains("boot")) return Owner.RearPosition;
+				if (name == "wheel_lf") return Owner.FrontPosition + Owner.LeftPosition - Owner.Position;
+				if (name == "wheel_lr") return Owner.RearPosition + Owner.LeftPosition - Owner.Position;
 				return Owner.Position;
 			}
 		}

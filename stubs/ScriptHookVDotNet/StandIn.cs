@@ -55,6 +55,8 @@ namespace StandIn
 		internal static readonly List<Entity> Entities = new List<Entity>();
 		internal static readonly List<Blip> Blips = new List<Blip>();
 		internal static readonly Dictionary<string, object> Values = new Dictionary<string, object>();
+		internal static readonly List<string> DrawnLines = new List<string>();
+		static bool linesShown;
 		internal static int NextHandle;
 		internal static DateTime ClockNow;
 		internal static Player Player;
@@ -131,6 +133,7 @@ namespace StandIn
 				}
 			}
 			AnnounceBlips();
+			AnnounceLines();
 			ReleasedControls = Controls;
 			Controls = new HashSet<GTA.Control>();
 			DisabledControls.Clear();
@@ -160,6 +163,14 @@ namespace StandIn
 				blip.Announced = true;
 				Output.Print("blip", $"added {blip.Describe()}");
 			}
+		}
+
+		// Lines are drawn anew every frame: the frame's lines are printed when they differ from the last ones shown, and "none" once they stop.
+		static void AnnounceLines()
+		{
+			if (DrawnLines.Count > 0 || linesShown) Output.Changed("lines", "lines", DrawnLines.Count > 0 ? string.Join("; ", DrawnLines) : "none");
+			linesShown = DrawnLines.Count > 0;
+			DrawnLines.Clear();
 		}
 
 		public static void PressControl(GTA.Control control)
@@ -202,6 +213,8 @@ namespace StandIn
 			Entities.Clear();
 			Blips.Clear();
 			Values.Clear();
+			DrawnLines.Clear();
+			linesShown = false;
 			Controls.Clear();
 			ReleasedControls.Clear();
 			nextControls.Clear();
@@ -215,11 +228,15 @@ namespace StandIn
 			CurrentFrame = 0;
 			GameTime = 0;
 			ClockNow = new DateTime(2013, 9, 17, 12, 0, 0);
-			Player = new Player(World.CreatePed(new Model("player_zero"), Vector3.Zero, 0f));
+			// The player starts on a street (the origin would read as "no street found").
+			Player = new Player(World.CreatePed(new Model("player_zero"), new Vector3(195f, -934f, 30f), 0f));
 			Player.Character.IsPersistent = true;
 		}
 
-		// The in-game console: "Namespace.Class.Method(args)" or "Namespace.Class.Property".
+		// The in-game console: "Namespace.Class.Method(args)" or "Namespace.Class.Member" (a static property or field).
+		// Arguments: "strings", numbers (1.5 or 1.5f), true/false, null, enum and static values (Color.Red,
+		// Namespace.Class.Field) and, for a delegate, a static method (Namespace.Class.Method). Among overloads the first
+		// whose parameters take the arguments is called.
 		public static object Call(string expression)
 		{
 			expression = expression.Trim();
@@ -228,37 +245,53 @@ namespace StandIn
 			int dot = path.LastIndexOf('.');
 			string typeName = path.Substring(0, dot);
 			string memberName = path.Substring(dot + 1);
-			Type type = AppDomain.CurrentDomain.GetAssemblies()
-				.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
-				.OrderBy(t => t.FullName == typeName ? 0 : 1)
-				.FirstOrDefault(t => t.FullName == typeName || t.Name == typeName || (t.FullName ?? "").EndsWith("." + typeName))
-				?? throw new ArgumentException($"no type {typeName}");
+			Type type = FindType(typeName) ?? throw new ArgumentException($"no type {typeName}");
 			if (open < 0)
 			{
-				PropertyInfo property = type.GetProperty(memberName, BindingFlags.Public | BindingFlags.Static)
-					?? throw new ArgumentException($"no static property {memberName} on {type.FullName}");
-				return property.GetValue(null);
+				return TryStaticValue(type, memberName, out object value) ? value
+					: throw new ArgumentException($"no static property {memberName} on {type.FullName}");
 			}
 			string inner = expression.Substring(open + 1, expression.LastIndexOf(')') - open - 1);
 			List<string> literals = SplitArguments(inner);
-			MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Static)
-				.FirstOrDefault(m => m.Name == memberName && m.GetParameters().Length >= literals.Count
-					&& m.GetParameters().Skip(literals.Count).All(p => p.IsOptional))
-				?? throw new ArgumentException($"no static method {memberName} with {literals.Count} arguments on {type.FullName}");
-			ParameterInfo[] parameters = method.GetParameters();
-			object[] args = new object[parameters.Length];
-			for (int i = 0; i < parameters.Length; i++)
+			foreach (MethodInfo method in type.GetMethods(BindingFlags.Public | BindingFlags.Static)
+				.Where(m => m.Name == memberName && m.GetParameters().Length >= literals.Count
+					&& m.GetParameters().Skip(literals.Count).All(p => p.IsOptional)))
 			{
-				args[i] = i < literals.Count ? ParseLiteral(literals[i], parameters[i].ParameterType) : parameters[i].DefaultValue;
+				ParameterInfo[] parameters = method.GetParameters();
+				object[] args = new object[parameters.Length];
+				bool taken = true;
+				for (int i = 0; i < parameters.Length && taken; i++)
+				{
+					if (i >= literals.Count) args[i] = parameters[i].DefaultValue;
+					else taken = TryParseLiteral(literals[i], parameters[i].ParameterType, out args[i]);
+				}
+				if (!taken) continue;
+				try
+				{
+					return method.Invoke(null, args);
+				}
+				catch (TargetInvocationException e)
+				{
+					throw e.InnerException;
+				}
 			}
-			try
-			{
-				return method.Invoke(null, args);
-			}
-			catch (TargetInvocationException e)
-			{
-				throw e.InnerException;
-			}
+			throw new ArgumentException($"no static method {memberName} taking ({inner}) on {type.FullName}");
+		}
+
+		static Type FindType(string typeName)
+		{
+			return AppDomain.CurrentDomain.GetAssemblies()
+				.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
+				.OrderBy(t => t.FullName == typeName ? 0 : 1)
+				.FirstOrDefault(t => t.FullName == typeName || t.Name == typeName || (t.FullName ?? "").EndsWith("." + typeName));
+		}
+
+		static bool TryStaticValue(Type type, string name, out object value)
+		{
+			PropertyInfo property = type.GetProperty(name, BindingFlags.Public | BindingFlags.Static);
+			FieldInfo field = type.GetField(name, BindingFlags.Public | BindingFlags.Static);
+			value = property != null ? property.GetValue(null) : field?.GetValue(null);
+			return property != null || field != null;
 		}
 
 		static List<string> SplitArguments(string text)
@@ -280,13 +313,33 @@ namespace StandIn
 			return result;
 		}
 
-		static object ParseLiteral(string literal, Type type)
+		static bool TryParseLiteral(string literal, Type type, out object value)
 		{
-			if (literal.StartsWith("\"")) return literal.Substring(1, literal.Length - 2);
-			if (literal == "true" || literal == "false") return literal == "true";
-			if (type.IsEnum) return Enum.Parse(type, literal.Substring(literal.LastIndexOf('.') + 1));
-			if (literal == "null") return null;
-			return Convert.ChangeType(literal, Nullable.GetUnderlyingType(type) ?? type, CultureInfo.InvariantCulture);
+			value = null;
+			int dot = literal.LastIndexOf('.');
+			if (literal == "null") return !type.IsValueType;
+			if (literal.StartsWith("\"")) value = literal.Substring(1, literal.Length - 2);
+			else if (literal == "true" || literal == "false") value = literal == "true";
+			else if (type.IsEnum) value = Enum.IsDefined(type, literal.Substring(dot + 1)) ? Enum.Parse(type, literal.Substring(dot + 1)) : null;
+			else if (char.IsLetter(literal[0]) && dot > 0)
+			{
+				Type owner = FindType(literal.Substring(0, dot));
+				string name = literal.Substring(dot + 1);
+				MethodInfo method = owner?.GetMethod(name, BindingFlags.Public | BindingFlags.Static, null, Type.EmptyTypes, null);
+				if (TryStaticValue(type, name, out value) || (owner != null && TryStaticValue(owner, name, out value))) { }
+				else if (typeof(Delegate).IsAssignableFrom(type) && method != null) value = Delegate.CreateDelegate(type, method, false);
+			}
+			else if (char.IsDigit(literal[0]) || literal[0] == '-' || literal[0] == '.')
+			{
+				try
+				{
+					value = Convert.ChangeType(literal.TrimEnd('f', 'F'), Nullable.GetUnderlyingType(type) ?? type, CultureInfo.InvariantCulture);
+				}
+				catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException)
+				{
+				}
+			}
+			return value != null && (Nullable.GetUnderlyingType(type) ?? type).IsInstanceOfType(value);
 		}
 
 		// What the player does with their own hands.
@@ -295,6 +348,17 @@ namespace StandIn
 			Ped character = Player.Character;
 			Vehicle vehicle = World.CreateVehicle(new Model(model), character.Position, character.Heading);
 			character.PutInto(vehicle, VehicleSeat.Driver);
+			return vehicle;
+		}
+
+		// A car parked in the world, not the player's (so it needs hotwiring), beside the player, who gets in.
+		public static Vehicle EnterParkedVehicle(string model)
+		{
+			Ped character = Player.Character;
+			character.GetOut();
+			Vehicle vehicle = World.CreateVehicle(new Model(model), character.Position + character.RightVector * 3f, character.Heading);
+			vehicle.NeedsToBeHotwired = true;
+			character.Task.EnterVehicle(vehicle, VehicleSeat.Driver);
 			return vehicle;
 		}
 

@@ -43,8 +43,22 @@ namespace GTA
 				.FirstOrDefault();
 		}
 
-		// Nothing stands in the way in this world.
-		public static RaycastResult Raycast(Vector3 source, Vector3 target, IntersectFlags options, Entity ignoreEntity = null) => new RaycastResult();
+		// The ray hits an entity (not the one ignored) whose body it passes through, the body taken as a round of half its
+		// width; a ped sitting in a vehicle is inside that vehicle's body. The options are not told apart.
+		public static RaycastResult Raycast(Vector3 source, Vector3 target, IntersectFlags options, Entity ignoreEntity = null)
+		{
+			Vector3 ray = target - source;
+			float lengthSquared = ray.X * ray.X + ray.Y * ray.Y + ray.Z * ray.Z;
+			foreach (Entity entity in Host.Entities)
+			{
+				if (entity == ignoreEntity || (entity is Ped ped && ped.IsInVehicle())) continue;
+				Vector3 to = entity.Position - source;
+				float along = lengthSquared == 0f ? 0f : System.Math.Max(0f, System.Math.Min(1f, (to.X * ray.X + to.Y * ray.Y + to.Z * ray.Z) / lengthSquared));
+				entity.Model.GetDimensions(out Vector3 min, out Vector3 max);
+				if (entity.Position.DistanceTo(source + ray * along) <= System.Math.Min(max.X - min.X, max.Y - min.Y) / 2f) return new RaycastResult(true);
+			}
+			return new RaycastResult(false);
+		}
 
 		public static Vector3 GetNextPositionOnStreet(Vector3 position, bool unoccupied = false) => position;
 
@@ -67,8 +81,10 @@ namespace GTA
 			}
 		}
 
+		// Kept for this frame's picture (printed by the frame loop when it changes); the colour is left out of it.
 		public static void DrawLine(Vector3 start, Vector3 end, Color color)
 		{
+			Host.DrawnLines.Add($"{start.X:0.0}, {start.Y:0.0}, {start.Z:0.0} to {end.X:0.0}, {end.Y:0.0}, {end.Z:0.0}");
 		}
 
 		public static void DrawMarker(MarkerType type, Vector3 pos, Vector3 dir, Vector3 rot, Vector3 scale, Color color, bool bobUpAndDown = false,
@@ -79,7 +95,12 @@ namespace GTA
 
 	public sealed class RaycastResult
 	{
-		public bool DidHit => false;
+		internal RaycastResult(bool didHit)
+		{
+			DidHit = didHit;
+		}
+
+		public bool DidHit { get; }
 	}
 
 	public static class PathFind
