@@ -1694,6 +1694,7 @@ namespace Selvedex.MechanicOnCall
          }
 
          this.Enable5CarGarages = file.GetValue(section, "Enable5CarGarages", this.Enable5CarGarages);
+         this.ApplyGarageOptions(this.GarageOptions);
          this.EnableInsuredMessage = file.GetValue(section, "EnableInsuredMessage", this.EnableInsuredMessage);
          this.EnableGarageInteriorInterrupts = file.GetValue(section, "EnableGarageInteriorInterrupts", this.EnableGarageInteriorInterrupts);
          GarageInteriorLibrary.Nice5Car.MaxVehicleSize = file.GetSize3(section, "MaxVehicleSize_5CarGarage", GarageInteriorLibrary.Nice5Car.MaxVehicleSize, culture);

@@ -75,9 +75,12 @@ namespace GTA.Native
 				case Hash.IS_VALID_INTERIOR:
 					return a[0].Int != 0;
 				case Hash.GET_INTERIOR_FROM_ENTITY:
-					return 0;
+					// The game's interiors sit below the map: an entity down there is in the interior last made active.
+					return a[0].Entity != null && a[0].Entity.Position.Z < -50f && world.TryGetValue("Interior.LastActive", out object inside)
+						&& world.TryGetValue("Interior.Active." + inside, out object on) && (bool)on ? inside : 0;
 				case Hash.SET_INTERIOR_ACTIVE:
 					world["Interior.Active." + a[0].Int] = a[1].Bool;
+					if (a[1].Bool) world["Interior.LastActive"] = a[0].Int;
 					return null;
 				case Hash.SET_STATIC_EMITTER_ENABLED:
 					world["Emitter.Enabled." + a[0].Text] = a[1].Bool;

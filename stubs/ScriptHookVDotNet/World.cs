@@ -90,6 +90,9 @@ namespace GTA
 		public static void DrawMarker(MarkerType type, Vector3 pos, Vector3 dir, Vector3 rot, Vector3 scale, Color color, bool bobUpAndDown = false,
 			bool faceCamera = false, bool rotateY = false, string textueDict = null, string textureName = null, bool drawOnEntity = false)
 		{
+			// Drawn every frame: printed once for each place a marker shows at.
+			string at = $"{pos.X:0.0}, {pos.Y:0.0}, {pos.Z:0.0}";
+			Output.Changed("marker " + at, "marker", $"{type} at {at}");
 		}
 	}
 
