@@ -35,6 +35,11 @@ namespace Selvedex.Tests
 				session.Wait(3000);
 				Assert.True(Game.Player.Character.IsInVehicle(own));
 				Assert.False(own.IsStolen);
+
+				Vehicle jacked = Host.JackVehicle("sultan");
+				session.Wait(3000);
+				Assert.True(Game.Player.Character.IsInVehicle(jacked));
+				Assert.True(jacked.IsStolen);
 			}
 		}
 

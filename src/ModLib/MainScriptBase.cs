@@ -187,10 +187,10 @@ public abstract class MainScriptBase : Script, IMainScriptBase, IModLogger, IMod
         if (Config.WriteLogFile)
             EnableLogging(Config.ResetLogFile, "script constructor per settings");
 
-        // Any option other than SystemFrameTimer falls back to the game timer.
+        // Any option other than System falls back to the game timer.
         FrameTimer = Config.FrameTimerOption switch
         {
-            FrameTimerOptions.SystemFrameTimer => new SystemFrameTimer(),
+            FrameTimerOptions.System => new SystemFrameTimer(),
             _ => GameFrameTimer.Instance
         };
         Logger?.Log(("Frame Timer: started."));

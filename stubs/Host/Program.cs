@@ -92,6 +92,9 @@ namespace ScriptHost
 				case "enter":
 					Host.EnterParkedVehicle(rest);
 					break;
+				case "jack":
+					Host.JackVehicle(rest);
+					break;
 				case "damage":
 					Host.DamagePlayerVehicle(float.Parse(rest, CultureInfo.InvariantCulture));
 					break;

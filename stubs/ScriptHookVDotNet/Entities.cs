@@ -185,7 +185,7 @@ namespace GTA
 		public bool IsOnFoot => vehicle == null;
 		public bool IsInCombat => Job != null && Job.Name == "Combat";
 		public bool IsFleeing => false;
-		public bool IsJacking => false;
+		public bool IsJacking => VehicleTryingToEnter?.Driver is Ped driver && driver != this;
 		public Entity Killer { get; internal set; }
 		public int Money { get; set; }
 		public int Armor { get; set; }
@@ -220,6 +220,8 @@ namespace GTA
 				seat = VehicleSeat.Driver;
 				while (target.Seats.ContainsKey(seat)) seat++;
 			}
+			// Whoever sits in that seat is pulled out.
+			if (target.Seats.TryGetValue(seat, out Ped occupant)) occupant.GetOut();
 			target.Seats[seat] = this;
 			vehicle = target;
 			lastVehicle = target;

@@ -362,6 +362,17 @@ namespace StandIn
 			return vehicle;
 		}
 
+		// A car of that model with a driver at its wheel stops beside the player, who pulls the driver out and gets in.
+		public static Vehicle JackVehicle(string model)
+		{
+			Ped character = Player.Character;
+			character.GetOut();
+			Vehicle vehicle = World.CreateVehicle(new Model(model), character.Position + character.RightVector * 3f, character.Heading);
+			World.CreatePed(new Model("a_m_y_business_01"), vehicle.Position, vehicle.Heading).PutInto(vehicle, VehicleSeat.Driver);
+			character.Task.EnterVehicle(vehicle, VehicleSeat.Driver);
+			return vehicle;
+		}
+
 		public static void DamagePlayerVehicle(float amount)
 		{
 			Player.Character.LastVehicle?.ApplyDamage(amount);
