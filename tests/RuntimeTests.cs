@@ -174,6 +174,15 @@ namespace Selvedex.Tests
 				string[] lines = File.ReadAllLines(Path.Combine(session.ScriptsDir, "CapturedPoints.csv"));
 				Assert.Equal("Los Santos,door,100,200,30,90", lines[0]);
 				Assert.Equal($"Los Santos,desk,{laptop.Position.X},{laptop.Position.Y},{laptop.Position.Z},{laptop.Heading}", lines[1]);
+
+				// Outdoors no interior line is written; inside the garage one is.
+				string interiors = Path.Combine(session.ScriptsDir, "CapturedInteriors.csv");
+				Call("CaptureInterior(\"street\")");
+				Assert.False(File.Exists(interiors));
+				Call("Goto5Car()");
+				session.Wait(3000);
+				Call("CaptureInterior(\"garage\")");
+				Assert.StartsWith("Los Santos,garage,", File.ReadAllLines(interiors).Single());
 				session.AssertNoErrors();
 			}
 		}
