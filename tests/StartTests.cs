@@ -27,6 +27,18 @@ namespace Selvedex.Tests
 		}
 
 		[Fact]
+		public void SettingsAreReadWithTheCultureTheFileNames()
+		{
+			string settings = ShippedSettings().Replace("Culture=iv", "Culture=de-DE").Replace("AutoConvertCultureTo=local", "AutoConvertCultureTo=off")
+				.Replace("UpdateTextScale=0.8", "UpdateTextScale=0,5");
+			using (var session = new ScriptSession(settings))
+			{
+				Assert.Equal(0.5f, Runtime.Config.UpdateTextScale);
+				session.AssertNoErrors();
+			}
+		}
+
+		[Fact]
 		public void FreshStartWritesTheSavesAndQuitStopsTheScript()
 		{
 			using (var session = new ScriptSession())
