@@ -341,18 +341,23 @@ namespace Selvedex.Tests
 		}
 
 		[Fact]
-		public void MechanicWarnsWhenThePlayerBlocksTheWorkSide()
+		public void MechanicGivesUpWhenTheWorkSideStaysBlocked()
 		{
 			using (var s = new ScriptSession())
 			{
-				DamagedCar();
+				Vehicle car = DamagedCar();
 				int mark = s.Mark();
 				MainMenu(s, 0);
-				Host.LeaveVehicle();
-				// Just off the front-left corner, where the mechanic works on this car.
-				Host.MovePlayer(new Vector3(192.5f, -931.7f, 30f));
+				// Parked after the call, just off the front-left corner where the mechanic works on this car.
+				World.CreateVehicle(new Model("blista"), car.Position + new Vector3(-2.5f, 2.3f, 0f), 0f);
 				s.Wait(3000);
 				Assert.True(s.Saw("[help] The front-left of your vehicle is blocked.", mark));
+				s.Wait(8000); // the 7 s countdown runs from the warning, while the mechanic is on the way
+				Assert.True(s.Saw("[help] Roxie was blocked from continuing.", mark));
+				Assert.True(s.Saw("[text] Roxie's regard -1", mark));
+				s.Wait(8000);
+				Assert.True(s.Saw("[blip] removed \"Roxie the Mechanic\"", mark));
+				Assert.DoesNotContain(s.Since(mark), l => l.Contains("repaired your vehicle"));
 			}
 		}
 	}

@@ -1,5 +1,5 @@
 // Stand-in for the game's script host (ScriptHookVDotNet v3 API): not the real library; a plain in-memory game for running the script here.
-// Tasks: a ped reaches its goal after a short span of game time; animations end after that span too.
+// Tasks: a ped reaches its goal after a short span of game time (a walk after the time its way takes at walking pace); animations end after that span too.
 using System;
 using GTA.Math;
 using StandIn;
@@ -74,13 +74,22 @@ namespace GTA
 		public void FollowNavMeshTo(Vector3 position, PedMoveBlendRatio? moveBlendRatio = null, int timeBeforeWarp = -1, float radius = 0.25f,
 			FollowNavMeshFlags navigationFlags = FollowNavMeshFlags.Default, float finalHeading = 40000f)
 		{
-			ped.Heading = (position - ped.Position).ToHeading();
+			// The ped walks a straight line at walking pace, so a longer way takes longer (a short one still takes the span).
+			Vector3 from = ped.Position;
+			Vector3 way = position - from;
+			ped.Heading = way.ToHeading();
 			ped.Speed = 1.5f;
-			Start("FollowNavMeshTo", Span, () =>
+			int duration = System.Math.Max(Span, (int)(way.Length() / ped.Speed * 1000f));
+			float walked = 0f;
+			Start("FollowNavMeshTo", duration, () =>
 			{
 				ped.Position = position;
 				ped.Speed = 0f;
 				if (finalHeading != 40000f) ped.Heading = finalHeading;
+			}, step: seconds =>
+			{
+				walked = System.Math.Min(1f, walked + seconds * 1000f / duration);
+				ped.Position = from + way * walked;
 			});
 		}
 
