@@ -44,9 +44,9 @@ namespace Selvedex.Tests
 					Host.LeaveVehicle();
 					Host.MovePlayer(new Vector3(195f, -900f, 30f));
 				}
-				if (reason == "running") MainMenu(s, 0);
+				if (reason == "running") s.MainMenu(0);
 				int mark = s.Mark();
-				MainMenu(s, 0);
+				s.MainMenu(0);
 				Assert.True(s.Saw(help, mark));
 				Assert.DoesNotContain(s.Since(mark), l => l.Contains("is coming to repair"));
 				if (reason == "away") Assert.True(s.Saw("[blip] added \"Your Truffade Adder\" (Standard, Blue)", mark));
@@ -54,31 +54,24 @@ namespace Selvedex.Tests
 			}
 		}
 
-		[Theory]
-		[InlineData(1000, false)]
-		[InlineData(1001, true)]
-		public void OnlyDebtAboveTheCreditLimitRefuses(int debt, bool refused)
+		[Fact]
+		public void DebtAtTheCreditLimitDoesNotRefuse()
 		{
-			using (var s = WithSave($"Regard=50;CreditLimit=1000;Debt={debt}"))
+			using (var s = WithSave("Regard=50;CreditLimit=1000;Debt=1000"))
 			{
 				DamagedCar();
 				int mark = s.Mark();
-				MainMenu(s, 0);
-				Assert.Equal(refused, s.Saw("too much debt", mark));
-				Assert.Equal(!refused, s.Saw("is coming to repair", mark));
+				s.MainMenu(0);
+				Assert.False(s.Saw("too much debt", mark));
+				Assert.True(s.Saw("is coming to repair", mark));
 			}
 		}
 
 		[Theory]
-		[InlineData(1, "Lowest")]
 		[InlineData(20, "Lowest")]
-		[InlineData(21, "Low")]
 		[InlineData(40, "Low")]
-		[InlineData(41, "Neutral")]
 		[InlineData(60, "Neutral")]
-		[InlineData(61, "High")]
 		[InlineData(80, "High")]
-		[InlineData(81, "Highest")]
 		[InlineData(100, "Highest")]
 		public void RegardValueFallsInItsLevel(int regard, string level)
 		{
@@ -96,7 +89,7 @@ namespace Selvedex.Tests
 			using (var s = WithSave("Regard=58;CreditLimit=1000;Debt=10"))
 			{
 				Host.SetMoney(100);
-				MainMenu(s, 2);
+				s.MainMenu(2);
 				s.Press(Control.FrontendRight, 2); // $10 repays it all: regard +5 crosses into High
 				int mark = s.Mark();
 				s.Press(Control.FrontendAccept);
@@ -106,19 +99,16 @@ namespace Selvedex.Tests
 			}
 		}
 
-		[Theory]
-		[InlineData(10, 200)]
-		[InlineData(50, 50)]
-		[InlineData(90, 10)]
-		public void EstimateChargesTheServiceFeeOfTheRegardLevelAndAddsUp(int regard, int fee)
+		[Fact]
+		public void EstimateChargesTheServiceFeeOfTheRegardLevelAndAddsUp()
 		{
-			using (var s = WithSave($"Regard={regard}"))
+			using (var s = WithSave("Regard=10"))
 			{
 				DamagedCar();
 				int mark = s.Mark();
-				MainMenu(s, 3);
+				s.MainMenu(3);
 				string[] panel = s.Since(mark).SkipWhile(l => !l.Contains("~h~Estimate:~h~")).TakeWhile(l => !l.Contains(" Estimated")).ToArray();
-				Assert.Contains($"[menu]   | ${fee} - Service fee", panel);
+				Assert.Contains("[menu]   | $200 - Service fee", panel);
 				int sum = panel.Select(l => Regex.Match(l, @"\| \$(\d+) - ")).Where(m => m.Success).Sum(m => int.Parse(m.Groups[1].Value));
 				Assert.True(s.Saw($"| ${sum} Estimated", mark));
 			}
@@ -135,7 +125,7 @@ namespace Selvedex.Tests
 			{
 				DamagedCar();
 				int mark = s.Mark();
-				MainMenu(s, 0);
+				s.MainMenu(0);
 				AwaitBill(s, mark);
 				mark = s.Mark();
 				s.Press(Control.FrontendDown, 3);

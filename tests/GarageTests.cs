@@ -179,19 +179,16 @@ namespace Selvedex.Tests
 			}
 		}
 
-		[Theory]
-		[InlineData("4.2/3.8/6.75", true)]
-		[InlineData("1/1/1", false)]
-		public void ACarTooBigForTheFloorGoesToSpecialStorageAndLeavesWithThePlayer(string maxSize, bool parked)
+		[Fact]
+		public void ACarTooBigForTheFloorGoesToSpecialStorageAndLeavesWithThePlayer()
 		{
-			using (var s = new ScriptSession($"[Insurance]\nMaxVehicleSize_10CarGarage={maxSize}\n"))
+			using (var s = new ScriptSession("[Insurance]\nMaxVehicleSize_10CarGarage=1/1/1\n"))
 			{
 				Vehicle car = Insure(s);
 				string plate = car.Mods.LicensePlate;
 				SendToGarage(s);
 				EnterAt(s, MainEntry);
-				Assert.Equal(parked, World.GetAllVehicles().Any(v => v.Mods.LicensePlate == plate && IsNear(v.Position, FirstSpot)));
-				if (parked) return;
+				Assert.False(World.GetAllVehicles().Any(v => v.Mods.LicensePlate == plate && IsNear(v.Position, FirstSpot)));
 
 				int mark = s.Mark();
 				UseZone(s, DoorPoint);

@@ -49,9 +49,8 @@ namespace Selvedex.Tests
 			using (var s = new ScriptSession())
 			{
 				Host.SpawnPlayerVehicle("sultan");
-				s.Phone("Roxie");
 				int mark = s.Mark();
-				s.Press(Control.FrontendAccept);
+				s.MainMenu(0);
 				Assert.True(s.Saw("isn't in need of repair.", mark));
 
 				s.Phone("Roxie");

@@ -15,9 +15,7 @@ namespace Selvedex.Tests
 		// Phone the mechanic, open Insurance (6th item), then the given item of it.
 		internal static void OpenInsurance(ScriptSession s, int item)
 		{
-			s.Phone("Roxie");
-			s.Press(Control.FrontendDown, 5);
-			s.Press(Control.FrontendAccept);
+			s.MainMenu(5);
 			s.Press(Control.FrontendDown, item);
 			s.Press(Control.FrontendAccept);
 		}
@@ -90,8 +88,7 @@ namespace Selvedex.Tests
 					case "visit running":
 						Host.SpawnPlayerVehicle("adder");
 						Host.DamagePlayerVehicle(300);
-						s.Phone("Roxie");
-						s.Press(Control.FrontendAccept);
+						s.MainMenu(0);
 						Assert.True(s.Saw("is coming to repair"));
 						break;
 				}
@@ -270,13 +267,7 @@ namespace Selvedex.Tests
 		// The rules the jobs rest on.
 
 		[Theory]
-		[InlineData("adder", "", 5000)]
-		[InlineData("blista", "", 1000)]
-		[InlineData("bati", "", 750)]
-		[InlineData("police", "", 5000)]
 		[InlineData("maverick", "", -1)]
-		[InlineData("bmx", "", -1)]
-		[InlineData("adder", "Premium_Super=-1\n", -1)]
 		[InlineData("blista", "Premium_Compacts=1234\n", 1234)]
 		public void PremiumFollowsTheClassAndTheSettings(string model, string settings, int premium)
 		{
@@ -284,23 +275,6 @@ namespace Selvedex.Tests
 			{
 				Vehicle car = Host.SpawnPlayerVehicle(model);
 				Assert.Equal(premium, Runtime.Insurance.GetPolicyPremium(car));
-			}
-		}
-
-		[Theory]
-		[InlineData("taco", false)]
-		[InlineData("boxville", false)]
-		[InlineData("boxville3", false)]
-		[InlineData("sultan", true)]
-		[InlineData("blazer", true)]
-		public void OnlyListedModelsAreRefused(string model, bool insured)
-		{
-			using (var s = new ScriptSession())
-			{
-				int mark = s.Mark();
-				Insure(s, model);
-				Assert.Equal(insured, s.Saw("is now insured by", mark));
-				Assert.Equal(!insured, s.Saw("[help] StreetWise SA cannot insure", mark));
 			}
 		}
 

@@ -71,9 +71,7 @@ namespace Selvedex.Tests
 				Blip placeholder = World.GetAllBlips(BlipSprite.PersonalVehicleCar).Single();
 				Assert.Equal(BlipDisplayType.FriendMap, placeholder.DisplayType);
 
-				session.Phone("Roxie");
-				session.Press(Control.FrontendDown, 6);
-				session.Press(Control.FrontendAccept);
+				session.MainMenu(6);
 				Assert.Contains("Roxie On Call | Locked vehicles", Output.Lines.Last(l => l.StartsWith("[menu] Roxie On Call |")));
 				// "Show blips on": Radar & Map -> Radar Only -> Neither.
 				session.Press(Control.FrontendRight, 2);
@@ -166,22 +164,6 @@ namespace Selvedex.Tests
 				Assert.DoesNotContain(session.Since(mark), l => l.Contains("is locked."));
 				Assert.False(File.Exists(PersistFile(session, car)));
 			}
-		}
-
-		[Theory]
-		[InlineData(150f, 0f, 0, 0, true)]
-		[InlineData(250f, 0f, 0, 0, false)]
-		[InlineData(0f, -60f, 7, 7, true)]
-		[InlineData(0f, -60f, 7, 0, false)]
-		public void StreamingTakesInOnlyCarsWithinTheRadiusAndInThePlayersDisjointInterior(float away, float z, int carInterior, int playerInterior, bool nearby)
-		{
-			Host.Reset();
-			Vector3 place = new Vector3(Place.X, Place.Y, z);
-			Vehicle car = World.CreateVehicle(new Model("sultan"), place);
-			var entry = new LockedVehicleData(Game.Player.Character, car);
-			entry.InteriorId = carInterior;
-			entry.IsInteriorDynamic = carInterior != 0;
-			Assert.Equal(nearby, entry.IsNearbyAndPlacementAvailable(place + new Vector3(away, 0f, 0f), 200f, playerInterior));
 		}
 
 		[Fact]

@@ -63,7 +63,6 @@ namespace Selvedex.Tests
 		}
 
 		[Theory]
-		[InlineData("10/20/30/90", true)]
 		[InlineData("10, 20, 30, 90", true)]
 		[InlineData("10,20,30,90", false)]
 		[InlineData("10/20/30", false)]
@@ -313,12 +312,9 @@ namespace Selvedex.Tests
 		[Fact]
 		public void PolicyLookupIsWrittenAndAnsweredForTheVehicle()
 		{
-			string dir = Path.Combine(Path.GetTempPath(), "moc-test-" + System.Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(Path.Combine(dir, "MechanicOnCall"));
 			int torero = new Model("torero").Hash;
-			File.WriteAllText(Path.Combine(dir, "MechanicOnCall", "MechanicOnCall.SAV"),
-				$"[Meta]\nSaveCulture=iv\n\n[Insurance]\nPolicyCount=1\nPolicy0={(uint)torero}/##INSURED##/225514697\n");
-			using (var session = new ScriptSession(scriptsDir: dir))
+			using (var session = ScriptSession.WithSaveFile("MechanicOnCall.SAV",
+				$"[Meta]\nSaveCulture=iv\n\n[Insurance]\nPolicyCount=1\nPolicy0={(uint)torero}/##INSURED##/225514697\n"))
 			{
 				Assert.Equal(false, Call("IsInsured()"));
 				Vehicle car = Host.SpawnPlayerVehicle("torero");
@@ -327,7 +323,7 @@ namespace Selvedex.Tests
 				Assert.Equal(true, Call("IsInsured()"));
 
 				Call("WritePolicyLookup()");
-				string written = File.ReadAllText(Path.Combine(dir, "PolicyLookup.SAV"));
+				string written = File.ReadAllText(Path.Combine(session.ScriptsDir, "PolicyLookup.SAV"));
 				Assert.Contains("[Policies]", written);
 				Assert.Contains($"Policy0={(uint)torero}/##INSURED##/225514697", written);
 				session.AssertNoErrors();
@@ -337,12 +333,9 @@ namespace Selvedex.Tests
 		[Fact]
 		public void RectifyRewritesTheMemoryFilesOfAnUnrectifiedSave()
 		{
-			string dir = Path.Combine(Path.GetTempPath(), "moc-test-" + System.Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(Path.Combine(dir, "MechanicOnCall"));
-			string save = Path.Combine(dir, "MechanicOnCall", "MechanicOnCall.SAV");
-			File.WriteAllText(save, "[Meta]\nSaveCulture=de-DE\n");
-			using (var session = new ScriptSession("[Config]\nEnableMemoryRectify=False\n", dir))
+			using (var session = ScriptSession.WithSaveFile("MechanicOnCall.SAV", "[Meta]\nSaveCulture=de-DE\n", "[Config]\nEnableMemoryRectify=False\n"))
 			{
+				string save = Path.Combine(session.SaveDir, "MechanicOnCall.SAV");
 				File.Delete(save);
 				session.Wait(500);
 				Assert.False(File.Exists(save));

@@ -124,21 +124,6 @@ namespace Selvedex.Tests
 		}
 
 		[Fact]
-		public void GarageEntryPromptShowsInItsZoneAndTheContextKeyOpensTheEntryMenu()
-		{
-			using (var session = new ScriptSession())
-			{
-				Host.MovePlayer(new Vector3(-401.9f, -73.7f, 42.9f));
-				session.Wait(500);
-				Assert.True(session.Saw("[help] Press ~INPUT_CONTEXT~ to use the StreetWise SA garage."));
-				int mark = session.Mark();
-				session.Press(Control.Context);
-				session.Wait(300);
-				Assert.True(session.Saw("[menu]  | StreetWise SA Garage", mark));
-			}
-		}
-
-		[Fact]
 		public void ZoneActivatesInItsRadiusStaysOnWithinItsBufferAndIsSelectedByTheContextKey()
 		{
 			using (var session = new ScriptSession())

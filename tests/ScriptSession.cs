@@ -55,6 +55,23 @@ namespace Selvedex.Tests
 			Host.RunFor(3000);
 		}
 
+		/// <summary>Phones the mechanic and activates the main menu's item at that index.</summary>
+		public void MainMenu(int item)
+		{
+			Phone("Roxie");
+			Press(Control.FrontendDown, item);
+			Press(Control.FrontendAccept);
+		}
+
+		/// <summary>Starts in a new scripts folder holding a save file (under MechanicOnCall/) as an earlier game left it.</summary>
+		public static ScriptSession WithSaveFile(string name, string text, string settings = null)
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "moc-test-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(dir, "MechanicOnCall"));
+			File.WriteAllText(Path.Combine(dir, "MechanicOnCall", name), text);
+			return new ScriptSession(settings, dir);
+		}
+
 		public int Mark() => Output.Lines.Count;
 
 		/// <summary>The output lines printed since the mark.</summary>

@@ -17,20 +17,8 @@ namespace Selvedex.Tests
 	public class VisitTests
 	{
 		// A scripts folder holding Michael's save as an earlier game left it (section = Michael's model hash).
-		internal static ScriptSession WithSave(string keys, string settings = null)
-		{
-			string dir = Path.Combine(Path.GetTempPath(), "moc-test-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(Path.Combine(dir, "MechanicOnCall"));
-			File.WriteAllText(Path.Combine(dir, "MechanicOnCall", "Michael.SAV"), "[225514697]\n" + keys.Replace(";", "\n") + "\n");
-			return new ScriptSession(settings, dir);
-		}
-
-		internal static void MainMenu(ScriptSession s, int item)
-		{
-			s.Phone("Roxie");
-			s.Press(Control.FrontendDown, item);
-			s.Press(Control.FrontendAccept);
-		}
+		internal static ScriptSession WithSave(string keys, string settings = null) =>
+			ScriptSession.WithSaveFile("Michael.SAV", "[225514697]\n" + keys.Replace(";", "\n") + "\n", settings);
 
 		internal static Vehicle DamagedCar(string model = "adder")
 		{
@@ -63,7 +51,7 @@ namespace Selvedex.Tests
 			{
 				Vehicle car = DamagedCar();
 				int mark = s.Mark();
-				MainMenu(s, 0);
+				s.MainMenu(0);
 				Assert.True(s.Saw("[help] ~q~Roxie~s~ is coming to repair the Truffade Adder you are using.", mark));
 				Assert.True(s.Saw("[blip] added \"Your Vehicle\" (Standard, Blue)", mark));
 				Assert.True(s.Saw("[notification] Roxie: ", mark));
@@ -97,7 +85,7 @@ namespace Selvedex.Tests
 				Host.SetMoney(5000);
 				DamagedCar();
 				int mark = s.Mark();
-				MainMenu(s, 0);
+				s.MainMenu(0);
 				int total = AwaitBill(s, mark);
 				Ped mechanic = Runtime.MechanicVisit.Mechanic;
 				int before = mechanic.Money;
@@ -120,7 +108,7 @@ namespace Selvedex.Tests
 				Host.SetMoney(5000);
 				DamagedCar();
 				int mark = s.Mark();
-				MainMenu(s, 0);
+				s.MainMenu(0);
 				int total = AwaitBill(s, mark);
 				s.Press(Control.FrontendDown, 2);
 				s.Press(Control.FrontendAccept);
@@ -138,7 +126,7 @@ namespace Selvedex.Tests
 				Host.SetMoney(5000);
 				DamagedCar();
 				int mark = s.Mark();
-				MainMenu(s, 0);
+				s.MainMenu(0);
 				int subtotal = AwaitBill(s, mark);
 				s.Press(Control.FrontendRight, 2); // 10%
 				int total = PayNowAmount(s, mark);
@@ -161,7 +149,7 @@ namespace Selvedex.Tests
 				s.Wait(3000);
 				Host.DamagePlayerVehicle(300);
 				int mark = s.Mark();
-				MainMenu(s, 0);
+				s.MainMenu(0);
 				int total = AwaitBill(s, mark);
 				Assert.True(s.Saw("[menu] > Bribe  [ ]", mark));
 				s.Press(Control.FrontendAccept);
@@ -181,7 +169,7 @@ namespace Selvedex.Tests
 				Host.SetMoney(5000);
 				DamagedCar();
 				int mark = s.Mark();
-				MainMenu(s, 0);
+				s.MainMenu(0);
 				int total = AwaitBill(s, mark);
 				s.Press(Control.FrontendDown, 3);
 				s.Press(Control.FrontendAccept);
@@ -201,7 +189,7 @@ namespace Selvedex.Tests
 			{
 				DamagedCar();
 				int mark = s.Mark();
-				MainMenu(s, 0);
+				s.MainMenu(0);
 				AwaitBill(s, mark);
 				s.Wait(2500);
 				Assert.True(s.Saw("[subtitle] Warning: Roxie won't wait forever.", mark));
@@ -223,9 +211,9 @@ namespace Selvedex.Tests
 			{
 				DamagedCar();
 				int mark = s.Mark();
-				MainMenu(s, 0);
+				s.MainMenu(0);
 				s.Wait(500);
-				MainMenu(s, 1);
+				s.MainMenu(1);
 				s.Wait(15000);
 				Assert.True(s.Saw("[subtitle] You have ~r~cancelled~w~ Roxie's visit.", mark));
 				Assert.True(s.Saw("[text] Roxie's regard -1", mark));
@@ -242,7 +230,7 @@ namespace Selvedex.Tests
 			using (var s = WithSave("Regard=50;CreditLimit=1000;Debt=52"))
 			{
 				Host.SetMoney(5000);
-				MainMenu(s, 2);                     // $1: a part payment
+				s.MainMenu(2);                     // $1: a part payment
 				Assert.Equal(4999, Game.Player.Money);
 				s.Press(Control.FrontendRight, 3);  // $100, more than the $51 owed
 				int mark = s.Mark();
@@ -281,12 +269,12 @@ namespace Selvedex.Tests
 			using (var s = new ScriptSession())
 			{
 				int mark = s.Mark();
-				MainMenu(s, 3);
+				s.MainMenu(3);
 				Assert.True(s.Saw("| ~y~No vehicle was found for Roxie to repair.~s~", mark));
 				s.Press(Control.FrontendCancel);
 				DamagedCar();
 				mark = s.Mark();
-				MainMenu(s, 3);
+				s.MainMenu(3);
 				string[] seen = s.Since(mark);
 				Assert.Contains(seen, l => l.EndsWith("| $50 - Service fee"));
 				Assert.Contains(seen, l => Regex.IsMatch(l, @"\| \$\d+ - Repairs$"));
@@ -302,7 +290,7 @@ namespace Selvedex.Tests
 			{
 				DamagedCar();
 				int mark = s.Mark();
-				MainMenu(s, 0);
+				s.MainMenu(0);
 				int total = AwaitBill(s, mark);
 				s.Press(Control.FrontendDown, 3);
 				s.Press(Control.FrontendAccept);
@@ -311,7 +299,7 @@ namespace Selvedex.Tests
 				Host.Reset();
 				s.Start();
 				mark = s.Mark();
-				MainMenu(s, 4);
+				s.MainMenu(4);
 				Assert.True(s.Saw("| Payment: Denied", mark));
 				Assert.True(s.Saw($"| ~h~${total + 50} Total: ~h~", mark));
 				Assert.True(s.Saw("| ~y~$50 - Hassle fee~s~", mark));
@@ -328,7 +316,7 @@ namespace Selvedex.Tests
 			{
 				DamagedCar();
 				int mark = s.Mark();
-				MainMenu(s, 0);
+				s.MainMenu(0);
 				Host.LeaveVehicle();
 				Host.MovePlayer(new Vector3(195f, -880f, 30f));
 				s.Wait(3000);
@@ -347,7 +335,7 @@ namespace Selvedex.Tests
 			{
 				Vehicle car = DamagedCar();
 				int mark = s.Mark();
-				MainMenu(s, 0);
+				s.MainMenu(0);
 				// Parked after the call, just off the front-left corner where the mechanic works on this car.
 				World.CreateVehicle(new Model("blista"), car.Position + new Vector3(-2.5f, 2.3f, 0f), 0f);
 				s.Wait(3000);

@@ -414,7 +414,7 @@ namespace Selvedex.MechanicOnCall
 
 		private bool TrySend_ByMatchOrFind(Ped owner, Vehicle vehicle, Policy policy, out string message)
 		{
-			// The vehicle is accepted only if it exists and matches the policy, walkaways allowed;
+			// The vehicle is accepted only if it exists and matches the policy, wrecked ones too;
 			// otherwise the search runs across the world.
 			Vehicle matched(Policy p, Vehicle v) => v?.Exists() == true && p.Matches(v, matchDead: true) ? v : null;
 			if (matched(policy, vehicle)?.Exists() == true)

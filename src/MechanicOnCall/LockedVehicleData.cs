@@ -100,7 +100,7 @@ namespace Selvedex.MechanicOnCall
         /// dynamic interior is available only while interiorId is that same interior.
         /// </summary>
         public bool IsNearbyAndPlacementAvailable(Vector3 position, float radius, int interiorId) =>
-            this.Placement != null && this.Placement.Position.DistanceTo(position) <= radius &&
+            this.Placement != null && this.Placement.IsNear(position, radius) &&
             (!this.IsInDisjointDynamicInterior || this.InteriorId == interiorId);
 
         private void Reset()

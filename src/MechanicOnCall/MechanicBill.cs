@@ -376,9 +376,6 @@ namespace Selvedex.MechanicOnCall
 				case PaymentOption.SkippedByHack:
 					buf.Append($"Payment: Skipped ${Paid}\n");
 					break;
-				case PaymentOption.Pending:
-					buf.Append($"Payment: Added to debt ${Paid}\n");
-					break;
 				default:
 					buf.Append("Payment: Unresolved\n");
 					break;

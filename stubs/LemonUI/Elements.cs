@@ -49,15 +49,13 @@ namespace LemonUI.Elements
 		}
 	}
 
+	/// <summary>
+	/// A picture: drawing it shows nothing here, so which texture it is goes unused.
+	/// </summary>
 	public class ScaledTexture : BaseElement
 	{
-		internal readonly string Dictionary;
-		internal readonly string Texture;
-
 		public ScaledTexture(string dictionary, string texture) : base(PointF.Empty, SizeF.Empty)
 		{
-			Dictionary = dictionary;
-			Texture = texture;
 		}
 	}
 

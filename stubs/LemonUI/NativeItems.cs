@@ -30,14 +30,6 @@ namespace LemonUI.Menus
 
 	public class ItemChangedEventArgs<T>
 	{
-		public T Object { get; }
-		public int Index { get; }
-
-		public ItemChangedEventArgs(T obj, int index)
-		{
-			Object = obj;
-			Index = index;
-		}
 	}
 
 	/// <summary>
@@ -165,7 +157,7 @@ namespace LemonUI.Menus
 					return;
 				}
 				index = value;
-				ItemChanged?.Invoke(this, new ItemChangedEventArgs<T>(SelectedItem, index));
+				ItemChanged?.Invoke(this, new ItemChangedEventArgs<T>());
 			}
 		}
 

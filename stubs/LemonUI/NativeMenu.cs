@@ -12,7 +12,7 @@ using LemonUI.Tools;
 
 namespace LemonUI.Menus
 {
-	public class NativeMenu : IProcessable, IRecalculable
+	public class NativeMenu : IProcessable
 	{
 		const float width = 431f;
 		const float headerHeight = 145f;
@@ -25,9 +25,9 @@ namespace LemonUI.Menus
 		// Set when the selected item's panel must be laid out again before it is drawn.
 		bool recalculate = true;
 
-		public string Title { get; set; }
-		public string Subtitle { get; set; }
-		public string Description { get; set; }
+		public string Title { get; }
+		public string Subtitle { get; }
+		public string Description { get; }
 		public I2Dimensional Banner { get; set; } = new ScaledRectangle(PointF.Empty, new SizeF(width, 108f));
 		public List<NativeItem> Items { get; } = new List<NativeItem>();
 		/// <summary>
@@ -77,10 +77,10 @@ namespace LemonUI.Menus
 		/// </summary>
 		public int SelectedIndex
 		{
-			get => Items.Count == 0 ? -1 : Math.Min(Math.Max(index, 0), Items.Count - 1);
+			get => WithinItems(index);
 			set
 			{
-				int i = Items.Count == 0 ? -1 : Math.Min(Math.Max(value, 0), Items.Count - 1);
+				int i = WithinItems(value);
 				if (i == index)
 				{
 					return;
@@ -94,6 +94,8 @@ namespace LemonUI.Menus
 				}
 			}
 		}
+
+		int WithinItems(int i) => Items.Count == 0 ? -1 : Math.Min(Math.Max(i, 0), Items.Count - 1);
 
 		/// <summary>
 		/// Setting an item that is not in the menu changes nothing.

@@ -1,6 +1,7 @@
 // Stand-in for the LemonUI library (SHVDN3 build): not the real library; a pool that runs the menus and other UI objects each frame.
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 using LemonUI.Menus;
 
@@ -11,16 +12,15 @@ namespace LemonUI
 	/// </summary>
 	public interface IProcessable
 	{
-		bool Visible { get; set; }
+		bool Visible { get; }
 		void Process();
 	}
 
 	/// <summary>
-	/// Something that lays itself out again on request.
+	/// Something that lays itself out again on request (src's own UI objects name it; nothing calls it through this interface).
 	/// </summary>
 	public interface IRecalculable
 	{
-		void Recalculate();
 	}
 
 	/// <summary>
@@ -52,15 +52,7 @@ namespace LemonUI
 		{
 			// A copy, because handlers run from here may add or remove objects.
 			IProcessable[] current = objects.ToArray();
-			NativeMenu active = null;
-			foreach (IProcessable obj in current)
-			{
-				if (obj is NativeMenu menu && menu.Visible)
-				{
-					active = menu;
-					break;
-				}
-			}
+			NativeMenu active = current.OfType<NativeMenu>().FirstOrDefault(menu => menu.Visible);
 			active?.Process();
 			foreach (IProcessable obj in current)
 			{

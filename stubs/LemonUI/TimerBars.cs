@@ -47,11 +47,6 @@ namespace LemonUI.TimerBars
 		public List<TimerBar> TimerBars { get; } = new List<TimerBar>();
 		public bool Visible { get; set; } = true;
 
-		public TimerBarCollection(params TimerBar[] bars)
-		{
-			TimerBars.AddRange(bars);
-		}
-
 		public void Add(TimerBar bar)
 		{
 			TimerBars.Add(bar);

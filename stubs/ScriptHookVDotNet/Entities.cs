@@ -52,15 +52,15 @@ namespace GTA
 		public float Speed { get; set; }
 		public int Health { get; set; }
 		public int MaxHealth { get; set; }
-		public float HealthFloat { get => Health; set => Health = (int)value; }
-		public float MaxHealthFloat { get => MaxHealth; set => MaxHealth = (int)value; }
+		public float HealthFloat => Health;
+		public float MaxHealthFloat => MaxHealth;
 		public bool IsPersistent { get; set; }
 		public bool IsInvincible { get; set; }
 		public bool IsVisible { get; set; } = true;
 		public bool IsOnFire { get; set; }
 		public bool IsInAir { get; set; }
 		public bool IsInWater { get; set; }
-		public bool IsUpsideDown { get; set; }
+		public bool IsUpsideDown { get; }
 		public bool IsUpright => !IsUpsideDown;
 		public bool IsDead => Health <= 0;
 		public bool IsAlive => !IsDead;
@@ -92,7 +92,7 @@ namespace GTA
 		}
 
 		public EntityBoneCollection Bones => new EntityBoneCollection(this);
-		public InteriorProxy CurrentInteriorProxy => null;
+		public InteriorProxy CurrentInteriorProxy => InteriorProxy.FromHandle(Function.Call<int>(Hash.GET_INTERIOR_FROM_ENTITY, this));
 		public Blip AttachedBlip => Host.Blips.FirstOrDefault(b => b.Entity == this);
 
 		public Blip AddBlip() => new Blip(this, Position);
@@ -114,7 +114,7 @@ namespace GTA
 			IsPersistent = false;
 		}
 
-		public bool HasClearLineOfSightTo(Entity target, IntersectFlags losFlags = IntersectFlags.LosToEntity)
+		public bool HasClearLineOfSightTo(Entity target)
 		{
 			return target != null && target.Exists() && Position.DistanceTo(target.Position) < 100f;
 		}
@@ -126,9 +126,7 @@ namespace GTA
 			return Job != null && Job.Name == "PlayAnimation" && Job.Clip == crClipAsset;
 		}
 
-		public void AttachTo(EntityBone entityBone, Vector3 offset, Vector3 rotation, bool detachWhenDead = false, bool detachWhenRagdoll = false,
-			bool activeCollisions = false, bool useBasicAttachIfPed = false, EulerRotationOrder rotationOrder = EulerRotationOrder.YXZ,
-			bool attachOffsetIsRelative = true, bool markAsNoLongerNeededWhenDetached = false)
+		public void AttachTo(EntityBone entityBone, Vector3 offset, Vector3 rotation)
 		{
 			AttachedTo = entityBone.Owner;
 		}
@@ -147,11 +145,6 @@ namespace GTA
 		internal static Entity FromHandle(int handle) => Host.Entities.FirstOrDefault(e => e.Handle == handle);
 
 		public static implicit operator InputArgument(Entity value) => new InputArgument(value?.Handle ?? 0);
-
-		public static bool operator ==(Entity left, Entity right) => ReferenceEquals(left, right);
-		public static bool operator !=(Entity left, Entity right) => !ReferenceEquals(left, right);
-		public override bool Equals(object obj) => ReferenceEquals(this, obj);
-		public override int GetHashCode() => Handle;
 	}
 
 	public sealed class Ped : Entity
@@ -186,7 +179,7 @@ namespace GTA
 		public bool IsInCombat => Job != null && Job.Name == "Combat";
 		public bool IsFleeing => false;
 		public bool IsJacking => VehicleTryingToEnter?.Driver is Ped driver && driver != this;
-		public Entity Killer { get; internal set; }
+		public Entity Killer { get; }
 		public int Money { get; set; }
 		public int Armor { get; set; }
 		public string Voice { get; set; }
@@ -202,14 +195,14 @@ namespace GTA
 		public bool IsInCombatAgainst(Ped target) => IsInCombat && Job.Target == target;
 		public NavMeshRouteResult GetNavMeshRouteResult() => NavMeshRouteResult.RouteFound;
 
-		public void PlayAmbientSpeech(string speechName, SpeechModifier modifier = SpeechModifier.Standard)
+		public void PlayAmbientSpeech(string speechName)
 		{
 			Output.Print("speech", speechName);
 		}
 
+		// Nothing in the stand-in makes a ped flee, so this changes nothing.
 		public void SetFleeAttributes(FleeAttributes attributes, bool activeSkill)
 		{
-			Values["FleeAttributes." + attributes] = activeSkill;
 		}
 
 		internal void PutInto(Vehicle target, VehicleSeat seat)
@@ -290,8 +283,8 @@ namespace GTA
 		public float HeliEngineHealth { get; set; } = 1000f;
 		public float HeliMainRotorHealth { get; set; } = 1000f;
 		public float HeliTailRotorHealth { get; set; } = 1000f;
-		public float FuelLevel { get; set; } = 65f;
-		public float OilLevel { get; set; } = 5f;
+		public float FuelLevel { get; } = 65f;
+		public float OilLevel { get; } = 5f;
 		public float OilVolume => 5f;
 		public float PetrolTankVolume => 65f;
 		public float DirtLevel { get; set; }
@@ -424,11 +417,6 @@ namespace GTA
 			Vector3 p = Position;
 			return $"\"{Name ?? Sprite.ToString()}\" ({Sprite}, {Color}) at {p.X:0.0}, {p.Y:0.0}, {p.Z:0.0}";
 		}
-
-		public static bool operator ==(Blip left, Blip right) => ReferenceEquals(left, right);
-		public static bool operator !=(Blip left, Blip right) => !ReferenceEquals(left, right);
-		public override bool Equals(object obj) => ReferenceEquals(this, obj);
-		public override int GetHashCode() => Handle;
 	}
 
 	public class EntityBone
@@ -492,33 +480,15 @@ namespace GTA
 	{
 		readonly Dictionary<PedComponentType, PedComponent> components = new Dictionary<PedComponentType, PedComponent>();
 
-		public PedComponent this[PedComponentType componentId]
-		{
-			get
-			{
-				if (!components.TryGetValue(componentId, out PedComponent component))
-				{
-					components[componentId] = component = new PedComponent();
-				}
-				return component;
-			}
-		}
+		public PedComponent this[PedComponentType componentId] => components.GetOrAdd(componentId);
 	}
 
+	// Nothing in the stand-in reads a ped's look, so a variation is only checked, not kept.
 	public sealed class PedComponent
 	{
-		internal int Index;
-		internal int TextureIndex;
-
 		public bool IsVariationValid(int index, int textureIndex = 0) => index >= 0 && textureIndex >= 0;
 
-		public bool SetVariation(int index, int textureIndex = 0)
-		{
-			if (!IsVariationValid(index, textureIndex)) return false;
-			Index = index;
-			TextureIndex = textureIndex;
-			return true;
-		}
+		public bool SetVariation(int index, int textureIndex = 0) => IsVariationValid(index, textureIndex);
 	}
 
 	public sealed class Player
@@ -543,17 +513,7 @@ namespace GTA
 				Output.Print("money", $"${money}");
 			}
 		}
-		public int WantedLevel
-		{
-			get => Wanted.WantedLevel;
-			set => Wanted.WantedLevel = value;
-		}
-		public bool CanControlCharacter { get; set; } = true;
-
-		public static bool operator ==(Player left, Player right) => ReferenceEquals(left, right);
-		public static bool operator !=(Player left, Player right) => !ReferenceEquals(left, right);
-		public override bool Equals(object obj) => ReferenceEquals(this, obj);
-		public override int GetHashCode() => 1;
+		public bool CanControlCharacter { get; } = true;
 	}
 
 	public sealed class Wanted
@@ -571,7 +531,7 @@ namespace GTA
 			}
 		}
 
-		public void SetWantedLevelNoDrop(int newLevel, bool delayLawResponse = false)
+		public void SetWantedLevelNoDrop(int newLevel)
 		{
 			WantedLevel = newLevel;
 		}

@@ -3,27 +3,26 @@
 namespace GTA
 {
 	public enum AnimationFlags { None = 0, UpperBodyOnly = 1, UseFullBlending = 2 }
-	public enum BlipCategoryType { Default }
+	public enum BlipCategoryType { }
 	public enum BlipColor { White, Blue, Michael, Franklin, Trevor }
 	public enum BlipDisplayType { Hidden, FriendMap, FriendRadar }
-	public enum BlipSprite { Standard, Garage, Repair, PersonalVehicleCar, PersonalVehicleBike, Mechanic }
+	public enum BlipSprite { Standard, Garage, PersonalVehicleCar, PersonalVehicleBike, Mechanic }
 	public enum Bone { SkelLeftHand, SkelRightHand }
 	public enum Control { Aim, CharacterWheel, Context, Cover, Detonate, Duck, Enter, Jump, MeleeAttackAlternate, MeleeAttackHeavy, MeleeAttackLight, Phone, SelectWeapon, SpecialAbility, SpecialAbilityPC, SpecialAbilitySecondary, VehicleAim, VehicleAttack,
 		FrontendUp, FrontendDown, FrontendLeft, FrontendRight, FrontendAccept, FrontendCancel }
 	public enum EnterVehicleFlags { None = 0, WarpIfDoorIsBlocked = 1, WarpIn = 2 }
 	public enum EntityAnimationType { Any, Default }
-	public enum EntityType { None, Ped, Vehicle, Prop }
-	public enum EulerRotationOrder { YXZ }
+	public enum EntityType { Ped, Vehicle, Prop }
 	public enum FiringPattern { Default, FullAuto }
 	public enum FleeAttributes { NeverFlee }
 	public enum FollowNavMeshFlags { Default = 0, DontAvoidPeds = 1 }
 	public enum GetClosestVehicleNodeFlags { None = 0, IncludeSwitchedOffNodes = 1 }
 	public enum GetGroundHeightMode { Normal }
-	public enum IntersectFlags { LosToEntity }
+	public enum IntersectFlags { }
 	public enum LeaveVehicleFlags { None = 0, WarpOut = 1 }
 	public enum LicensePlateStyle { BlueOnWhite1 }
 	public enum MarkerType { VerticalCylinder }
-	public enum NavMeshRouteResult { TaskNotFound, RouteNotFound, RouteFound }
+	public enum NavMeshRouteResult { RouteNotFound, RouteFound }
 	public enum PedComponentType { Face, Hair, Torso, Legs, Special2 }
 	public enum RadioStation
 	{
@@ -33,20 +32,16 @@ namespace GTA
 		KultFM, TheMusicLocker, MediaPlayer, MotomamiLosSantos
 	}
 	public enum ScriptedVehicleLightSetting { NoVehicleLightOverride, ForceVehicleLightsOn }
-	public enum SpeechModifier { Standard }
-	public enum TaskCombatFlags { None }
-	public enum TaskThreatResponseFlags { CanFightArmedPedsWhenNotArmed }
-	public enum AnimationIKControlFlags { None }
 	public enum VehicleClass
 	{
-		Compacts, Sedans, SUVs, Coupes, Muscle, SportsClassics, Sports, Super, Motorcycles, OffRoad, Industrial, Utility, Vans,
-		Cycles, Boats, Helicopters, Planes, Service, Emergency, Military, Commercial, Trains, OpenWheel
+		Compacts, Sedans, SUVs, Coupes, Muscle, SportsClassics, Sports, Super, Motorcycles, OffRoad, Utility, Vans,
+		Cycles, Boats, Helicopters, Planes, Service, Emergency, Military, Commercial, OpenWheel
 	}
 	public enum VehicleColor { DefaultAlloyColor, MatteBlack, HotPink }
 	public enum VehicleDoorIndex { FrontLeftDoor, FrontRightDoor, BackLeftDoor, BackRightDoor, Hood, Trunk, EngineDoor }
 	public enum VehicleDrivingFlags
 	{
-		None = 0, SteerAroundStationaryVehicles = 1, SteerAroundObjects = 2, AllowGoingWrongWay = 4, GoOffRoadWhenAvoiding = 8,
+		SteerAroundStationaryVehicles = 1, SteerAroundObjects = 2, AllowGoingWrongWay = 4, GoOffRoadWhenAvoiding = 8,
 		UseShortCutLinks = 16, ChangeLanesAroundObstructions = 32
 	}
 	public enum VehicleExtraIndex { Extra1 = 1 }
@@ -70,9 +65,9 @@ namespace GTA
 
 namespace GTA.UI
 {
-	public enum Alignment { Center, Left, Right }
+	public enum Alignment { Left, Right }
 	public enum FeedTextIcon { ChatBox }
-	public enum Font { ChaletLondon, HouseScript, ChaletComprimeCologne, Pricedown }
+	public enum Font { HouseScript, ChaletComprimeCologne, Pricedown }
 	public enum HudComponent { AreaName, Cash }
 }
 

@@ -1,5 +1,5 @@
 // Stand-in for the game's script host (ScriptHookVDotNet v3 API): not the real library; a plain in-memory game for running the script here.
-// Natives: one that sets something stores it on its object or in the world, one that reads returns what was stored; the rest return default.
+// Natives: one that sets something a reader reads stores it on its object or in the world, one that reads returns what was stored; the rest return default.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -62,7 +62,6 @@ namespace GTA.Native
 					Output.Print("notification", $"{a[4].Text}{subject}: {pendingText}");
 					return ++Host.NextHandle;
 				case Hash.SET_NEW_WAYPOINT:
-					world["Waypoint"] = new Vector3(a[0].Float, a[1].Float, 0f);
 					Output.Print("waypoint", $"{a[0].Float:0.0}, {a[1].Float:0.0}");
 					return null;
 				case Hash.REFRESH_WAYPOINT:
@@ -82,12 +81,6 @@ namespace GTA.Native
 					world["Interior.Active." + a[0].Int] = a[1].Bool;
 					if (a[1].Bool) world["Interior.LastActive"] = a[0].Int;
 					return null;
-				case Hash.SET_STATIC_EMITTER_ENABLED:
-					world["Emitter.Enabled." + a[0].Text] = a[1].Bool;
-					return null;
-				case Hash.SET_EMITTER_RADIO_STATION:
-					world["Emitter.Station." + a[0].Text] = a[1].Text;
-					return null;
 				case Hash.IS_IPL_ACTIVE:
 					return world.ContainsKey("Ipl." + a[0].Text);
 				case Hash.REQUEST_IPL:
@@ -96,14 +89,13 @@ namespace GTA.Native
 				case Hash.REMOVE_IPL:
 					world.Remove("Ipl." + a[0].Text);
 					return null;
-				case Hash.SHOULD_USE_METRIC_MEASUREMENTS:
-					return world.TryGetValue("Metric", out object metric) && (bool)metric;
 				case Hash.GET_PLAYER_RADIO_STATION_NAME:
 					return Game.Player.Character.CurrentVehicle?.RadioStation.ToString();
 				case Hash.IS_MOBILE_PHONE_CALL_ONGOING:
 				case Hash.IS_PED_RUNNING_MOBILE_PHONE_TASK:
 				case Hash.IS_RADIO_RETUNING:
 				case Hash.CAN_VEHICLE_RECEIVE_CB_RADIO:
+				case Hash.SHOULD_USE_METRIC_MEASUREMENTS:
 					return false;
 				case Hash._GET_TEXT_SCALE_HEIGHT:
 					return a[0].Float * 0.035f;
@@ -125,12 +117,6 @@ namespace GTA.Native
 				case Hash.ATTACH_ENTITY_TO_ENTITY:
 					if (a[0].Entity != null) a[0].Entity.AttachedTo = a[1].Entity;
 					return null;
-				case Hash.SET_VEHICLE_LIGHTS:
-					return Store(a[0], "Lights", a[1].Int);
-				case Hash.SET_VEHICLE_ALARM:
-					return Store(a[0], "Alarm", a[1].Bool);
-				case Hash.SET_VEHICLE_RADIO_LOUD:
-					return Store(a[0], "RadioLoud", a[1].Bool);
 				case Hash.SET_DRIFT_TYRES:
 					return Store(a[0], "DriftTyres", a[1].Bool);
 				case Hash.GET_DRIFT_TYRES_SET:

@@ -8,7 +8,6 @@ namespace GTA
 	public abstract class Script
 	{
 		internal bool IsAborted;
-		internal long LastTickTime = int.MinValue;
 
 		protected Script()
 		{
@@ -18,10 +17,8 @@ namespace GTA
 
 		public event EventHandler Tick;
 		public event KeyEventHandler KeyDown;
-		public event KeyEventHandler KeyUp;
 		public event EventHandler Aborted;
 
-		public int Interval { get; set; }
 		public string BaseDirectory { get; }
 		public string Filename { get; }
 
@@ -38,14 +35,8 @@ namespace GTA
 			StandIn.Host.Advance(ms);
 		}
 
-		public static void Yield()
-		{
-			StandIn.Host.Advance(StandIn.Host.FrameMs);
-		}
-
 		internal void RaiseTick() => Tick?.Invoke(this, EventArgs.Empty);
 		internal void RaiseKeyDown(KeyEventArgs e) => KeyDown?.Invoke(this, e);
-		internal void RaiseKeyUp(KeyEventArgs e) => KeyUp?.Invoke(this, e);
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -60,9 +51,6 @@ namespace GTA
 	{
 		public RequireScript(Type dependency)
 		{
-			Dependency = dependency;
 		}
-
-		internal Type Dependency { get; }
 	}
 }

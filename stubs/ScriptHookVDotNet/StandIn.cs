@@ -48,7 +48,6 @@ namespace StandIn
 
 		internal static string LoadingFile;
 		internal static HashSet<GTA.Control> Controls = new HashSet<GTA.Control>();
-		internal static HashSet<GTA.Control> ReleasedControls = new HashSet<GTA.Control>();
 		internal static readonly HashSet<GTA.Control> DisabledControls = new HashSet<GTA.Control>();
 		internal static bool AllControlsDisabled;
 		internal static HashSet<Keys> HeldKeys = new HashSet<Keys>();
@@ -120,8 +119,7 @@ namespace StandIn
 			Advance(FrameMs);
 			foreach (Script script in scripts.ToArray())
 			{
-				if (script.IsAborted || GameTime - script.LastTickTime < script.Interval) continue;
-				script.LastTickTime = GameTime;
+				if (script.IsAborted) continue;
 				try
 				{
 					script.RaiseTick();
@@ -134,7 +132,6 @@ namespace StandIn
 			}
 			AnnounceBlips();
 			AnnounceLines();
-			ReleasedControls = Controls;
 			Controls = new HashSet<GTA.Control>();
 			DisabledControls.Clear();
 			AllControlsDisabled = false;
@@ -186,10 +183,6 @@ namespace StandIn
 			{
 				if (!script.IsAborted) script.RaiseKeyDown(args);
 			}
-			foreach (Script script in scripts.ToArray())
-			{
-				if (!script.IsAborted) script.RaiseKeyUp(args);
-			}
 		}
 
 		public static void Quit()
@@ -216,7 +209,6 @@ namespace StandIn
 			DrawnLines.Clear();
 			linesShown = false;
 			Controls.Clear();
-			ReleasedControls.Clear();
 			nextControls.Clear();
 			DisabledControls.Clear();
 			HeldKeys.Clear();
@@ -354,23 +346,27 @@ namespace StandIn
 		// A car parked in the world, not the player's (so it needs hotwiring), beside the player, who gets in.
 		public static Vehicle EnterParkedVehicle(string model)
 		{
-			Ped character = Player.Character;
-			character.GetOut();
-			Vehicle vehicle = World.CreateVehicle(new Model(model), character.Position + character.RightVector * 3f, character.Heading);
+			Vehicle vehicle = VehicleBesidePlayer(model);
 			vehicle.NeedsToBeHotwired = true;
-			character.Task.EnterVehicle(vehicle, VehicleSeat.Driver);
+			Player.Character.Task.EnterVehicle(vehicle, VehicleSeat.Driver);
 			return vehicle;
 		}
 
 		// A car of that model with a driver at its wheel stops beside the player, who pulls the driver out and gets in.
 		public static Vehicle JackVehicle(string model)
 		{
+			Vehicle vehicle = VehicleBesidePlayer(model);
+			World.CreatePed(new Model("a_m_y_business_01"), vehicle.Position, vehicle.Heading).PutInto(vehicle, VehicleSeat.Driver);
+			Player.Character.Task.EnterVehicle(vehicle, VehicleSeat.Driver);
+			return vehicle;
+		}
+
+		// The player gets out of any vehicle; a new one of that model stands 3 m to their right.
+		static Vehicle VehicleBesidePlayer(string model)
+		{
 			Ped character = Player.Character;
 			character.GetOut();
-			Vehicle vehicle = World.CreateVehicle(new Model(model), character.Position + character.RightVector * 3f, character.Heading);
-			World.CreatePed(new Model("a_m_y_business_01"), vehicle.Position, vehicle.Heading).PutInto(vehicle, VehicleSeat.Driver);
-			character.Task.EnterVehicle(vehicle, VehicleSeat.Driver);
-			return vehicle;
+			return World.CreateVehicle(new Model(model), character.Position + character.RightVector * 3f, character.Heading);
 		}
 
 		public static void DamagePlayerVehicle(float amount)

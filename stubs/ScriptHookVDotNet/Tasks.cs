@@ -34,8 +34,7 @@ namespace GTA
 			ped.Job = null;
 		}
 
-		public void Combat(Ped target, TaskCombatFlags combatFlags = TaskCombatFlags.None,
-			TaskThreatResponseFlags taskThreatResponseFlags = TaskThreatResponseFlags.CanFightArmedPedsWhenNotArmed)
+		public void Combat(Ped target)
 		{
 			Start("Combat", -1, target: target);
 		}
@@ -110,9 +109,9 @@ namespace GTA
 			if (ped.IsInVehicle(vehicle)) LeaveVehicle();
 		}
 
-		public void LookAt(Entity target, int duration = -1)
+		// Nothing in the stand-in reads where a ped looks.
+		public void LookAt(Entity target)
 		{
-			ped.Values["LookAt"] = target;
 		}
 
 		public void PlayAnimation(string animDict, string animName)
@@ -126,8 +125,7 @@ namespace GTA
 		}
 
 		public void PlayAnimationAdvanced(CrClipAsset crClipAsset, Vector3 position, Vector3 rotation, AnimationBlendDelta? blendInDelta = null,
-			AnimationBlendDelta? blendOutDelta = null, int timeToPlay = -1, AnimationFlags flags = AnimationFlags.None, float startPhase = 0f,
-			EulerRotationOrder rotOrder = EulerRotationOrder.YXZ, AnimationIKControlFlags ikFlags = AnimationIKControlFlags.None)
+			AnimationBlendDelta? blendOutDelta = null, int timeToPlay = -1, AnimationFlags flags = AnimationFlags.None)
 		{
 			ped.Position = position;
 			ped.Heading = rotation.Z;
@@ -198,11 +196,8 @@ namespace GTA
 
 	public readonly struct AnimationBlendDelta
 	{
-		readonly float value;
-
 		public AnimationBlendDelta(float value)
 		{
-			this.value = value;
 		}
 
 		public static AnimationBlendDelta NormalBlendIn => new AnimationBlendDelta(8f);
@@ -211,11 +206,8 @@ namespace GTA
 
 	public readonly struct PedMoveBlendRatio
 	{
-		readonly float value;
-
 		public PedMoveBlendRatio(float value)
 		{
-			this.value = value;
 		}
 	}
 }

@@ -46,7 +46,6 @@ namespace GTA
 		public static bool operator !=(Model left, Model right) => left.Hash != right.Hash;
 		public override bool Equals(object obj) => obj is Model other && other.Hash == Hash;
 		public override int GetHashCode() => Hash;
-		public override string ToString() => Models.Of(Hash).Id ?? "0x" + Hash.ToString("X8");
 	}
 
 	public sealed class VehicleDoor
@@ -68,14 +67,7 @@ namespace GTA
 	{
 		readonly Dictionary<VehicleDoorIndex, VehicleDoor> doors = new Dictionary<VehicleDoorIndex, VehicleDoor>();
 
-		public VehicleDoor this[VehicleDoorIndex index]
-		{
-			get
-			{
-				if (!doors.TryGetValue(index, out VehicleDoor door)) doors[index] = door = new VehicleDoor();
-				return door;
-			}
-		}
+		public VehicleDoor this[VehicleDoorIndex index] => doors.GetOrAdd(index);
 	}
 
 	public sealed class VehicleMod
@@ -95,23 +87,9 @@ namespace GTA
 		readonly Dictionary<VehicleToggleModType, VehicleToggleMod> toggles = new Dictionary<VehicleToggleModType, VehicleToggleMod>();
 		bool hasKit;
 
-		public VehicleMod this[VehicleModType modType]
-		{
-			get
-			{
-				if (!mods.TryGetValue(modType, out VehicleMod mod)) mods[modType] = mod = new VehicleMod();
-				return mod;
-			}
-		}
+		public VehicleMod this[VehicleModType modType] => mods.GetOrAdd(modType);
 
-		public VehicleToggleMod this[VehicleToggleModType modType]
-		{
-			get
-			{
-				if (!toggles.TryGetValue(modType, out VehicleToggleMod mod)) toggles[modType] = mod = new VehicleToggleMod();
-				return mod;
-			}
-		}
+		public VehicleToggleMod this[VehicleToggleModType modType] => toggles.GetOrAdd(modType);
 
 		// Once the mod kit is in, every mod slot exists.
 		public bool Contains(VehicleModType type) => hasKit;
@@ -181,18 +159,15 @@ namespace GTA
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 	}
 
+	// Nothing in the stand-in reads a window's state, so rolling it changes nothing.
 	public sealed class VehicleWindow
 	{
-		internal bool IsRolledDown;
-
 		public void RollDown()
 		{
-			IsRolledDown = true;
 		}
 
 		public void RollUp()
 		{
-			IsRolledDown = false;
 		}
 	}
 
@@ -200,14 +175,7 @@ namespace GTA
 	{
 		readonly Dictionary<VehicleWindowIndex, VehicleWindow> windows = new Dictionary<VehicleWindowIndex, VehicleWindow>();
 
-		public VehicleWindow this[VehicleWindowIndex index]
-		{
-			get
-			{
-				if (!windows.TryGetValue(index, out VehicleWindow window)) windows[index] = window = new VehicleWindow();
-				return window;
-			}
-		}
+		public VehicleWindow this[VehicleWindowIndex index] => windows.GetOrAdd(index);
 	}
 }
 
@@ -218,7 +186,6 @@ namespace StandIn
 	{
 		static readonly Dictionary<int, Models> known = new Dictionary<int, Models>();
 
-		internal string Id;
 		internal string Label;
 		internal string Name;
 		internal string Make;
@@ -273,19 +240,24 @@ namespace StandIn
 			hash += hash << 15;
 			int result = unchecked((int)hash);
 			Models entry = Of(result);
-			if (entry.Id == null)
+			if (entry.Name == null)
 			{
-				entry.Id = name;
 				entry.Label = name.ToUpperInvariant();
 				entry.Name = name;
 			}
 			return result;
 		}
 
-		internal static Models Of(int hash)
+		internal static Models Of(int hash) => known.GetOrAdd(hash);
+	}
+
+	internal static class Lookup
+	{
+		// The value kept under the key, made on first use: a part of an object exists once asked for.
+		internal static TValue GetOrAdd<TKey, TValue>(this Dictionary<TKey, TValue> values, TKey key) where TValue : new()
 		{
-			if (!known.TryGetValue(hash, out Models entry)) known[hash] = entry = new Models();
-			return entry;
+			if (!values.TryGetValue(key, out TValue value)) values[key] = value = new TValue();
+			return value;
 		}
 	}
 }

@@ -11,11 +11,7 @@ namespace GTA
 {
 	public static class World
 	{
-		public static Weather NextWeather
-		{
-			get => Host.Values.TryGetValue("NextWeather", out object weather) ? (Weather)weather : Weather.Clear;
-			set => Host.Values["NextWeather"] = value;
-		}
+		public static Weather NextWeather { get; } = Weather.Clear;
 
 		public static Ped CreatePed(Model model, Vector3 position, float heading = 0f) => new Ped(model, position, heading);
 
@@ -87,8 +83,7 @@ namespace GTA
 			Host.DrawnLines.Add($"{start.X:0.0}, {start.Y:0.0}, {start.Z:0.0} to {end.X:0.0}, {end.Y:0.0}, {end.Z:0.0}");
 		}
 
-		public static void DrawMarker(MarkerType type, Vector3 pos, Vector3 dir, Vector3 rot, Vector3 scale, Color color, bool bobUpAndDown = false,
-			bool faceCamera = false, bool rotateY = false, string textueDict = null, string textureName = null, bool drawOnEntity = false)
+		public static void DrawMarker(MarkerType type, Vector3 pos, Vector3 dir, Vector3 rot, Vector3 scale, Color color, bool bobUpAndDown = false)
 		{
 			// Drawn every frame: printed once for each place a marker shows at.
 			string at = $"{pos.X:0.0}, {pos.Y:0.0}, {pos.Z:0.0}";
@@ -144,10 +139,22 @@ namespace GTA
 			return new InteriorProxy(handle == 0 ? 1 : handle);
 		}
 
-		public void Cap(bool toggle) => Host.Values["Interior.Capped." + Handle] = toggle;
-		public void Disable(bool toggle) => Host.Values["Interior.Disabled." + Handle] = toggle;
-		public void PinInMemory() => Host.Values["Interior.Pinned." + Handle] = true;
-		public void UnpinFromMemory() => Host.Values["Interior.Pinned." + Handle] = false;
+		// Nothing in the stand-in reads an interior's state, so these change nothing.
+		public void Cap(bool toggle)
+		{
+		}
+
+		public void Disable(bool toggle)
+		{
+		}
+
+		public void PinInMemory()
+		{
+		}
+
+		public void UnpinFromMemory()
+		{
+		}
 
 		public void Refresh()
 		{
@@ -198,7 +205,6 @@ namespace GTA
 		// A control disabled this frame keeps the game from acting on it, while the script still reads it.
 		public static bool IsControlPressed(Control control) => Host.Controls.Contains(control);
 		public static bool IsControlJustPressed(Control control) => Host.Controls.Contains(control);
-		public static bool IsControlJustReleased(Control control) => Host.ReleasedControls.Contains(control);
 		public static bool IsKeyPressed(Keys key) => Host.HeldKeys.Contains(key);
 
 		public static void DisableControlThisFrame(Control control)
@@ -225,7 +231,7 @@ namespace GTA
 			Output.Print("sound", soundName);
 		}
 
-		public static void PlaySoundFrontendAndForget(string soundName, string setName, bool enableOnReplay = true)
+		public static void PlaySoundFrontendAndForget(string soundName, string setName)
 		{
 			Output.Print("sound", $"{soundName} ({setName})");
 		}

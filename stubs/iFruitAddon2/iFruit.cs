@@ -9,15 +9,12 @@ namespace iFruitAddon2
 	public delegate void ContactAnsweredEvent(iFruitContact contact);
 
 	/// <summary>
-	/// The texture dictionary used as a contact's picture.
+	/// The texture dictionary used as a contact's picture (the text phone shows no pictures).
 	/// </summary>
 	public class ContactIcon
 	{
-		internal readonly string Name;
-
 		public ContactIcon(string txd)
 		{
-			Name = txd;
 		}
 	}
 
@@ -60,8 +57,6 @@ namespace iFruitAddon2
 		int dialStart;
 		// Open from dialling until Close.
 		bool open;
-		// Game time at which a delayed Close takes effect; -1 for none.
-		int closeAt = -1;
 
 		public iFruitContactCollection Contacts { get; } = new iFruitContactCollection();
 
@@ -92,7 +87,6 @@ namespace iFruitAddon2
 		void Dial(iFruitContact contact)
 		{
 			open = true;
-			closeAt = -1;
 			dialling = contact;
 			dialStart = Game.GameTime;
 			StandIn.Output.Print("phone", "dialling " + contact.Name);
@@ -100,10 +94,6 @@ namespace iFruitAddon2
 
 		public void Update()
 		{
-			if (closeAt >= 0 && Game.GameTime >= closeAt)
-			{
-				Close();
-			}
 			if (dialling == null || Game.GameTime - dialStart < dialling.DialTimeout)
 			{
 				return;
@@ -120,16 +110,10 @@ namespace iFruitAddon2
 		}
 
 		/// <summary>
-		/// Closes the phone, ending any call, now or after timer milliseconds of game time.
+		/// Closes the phone, ending any call.
 		/// </summary>
-		public void Close(int timer = 0)
+		public void Close()
 		{
-			if (timer > 0)
-			{
-				closeAt = Game.GameTime + timer;
-				return;
-			}
-			closeAt = -1;
 			dialling = null;
 			if (open)
 			{
