@@ -103,12 +103,14 @@ namespace Selvedex.Tests
 		[Fact]
 		public void PayLaterPutsTheBillOnTheDebt()
 		{
-			using (var s = WithSave("Regard=50;CreditLimit=1000;Debt=0"))
+			// A new character: the credit limit is the Neutral level's from the start.
+			using (var s = new ScriptSession())
 			{
 				Host.SetMoney(5000);
 				DamagedCar();
 				int mark = s.Mark();
 				s.MainMenu(0);
+				Assert.True(s.Saw("| Debt/Credit:  None / $1000", mark));
 				int total = AwaitBill(s, mark);
 				s.Press(Control.FrontendDown, 2);
 				s.Press(Control.FrontendAccept);

@@ -1,3 +1,4 @@
+using System.Globalization;
 using GTA;
 using Selvedex.ModLib;
 
@@ -33,22 +34,22 @@ namespace Selvedex.MechanicOnCall
 			return id == PlayerIdentity.Custom ? "someone" : id.ToString();
 		}
 		
-		internal void LoadState(ScriptSettings file, string section)
+		internal void LoadState(DataFile file, string section, CultureInfo culture)
 		{
 			TotalCalls = file.GetValue(section, nameof(TotalCalls), TotalCalls);
 			TotalRepairsDone = file.GetValue(section, nameof(TotalRepairsDone), TotalRepairsDone);
 			LastWastedBy = file.GetValue(section, nameof(LastWastedBy), LastWastedBy);
-			RecoveryWait.Load(file, section, "RecoveryRemainingMinutes", "RecoveryPeriodMinutes");
+			RecoveryWait.Load(file, section, "RecoveryRemainingMinutes", "RecoveryPeriodMinutes", culture);
 		}
 
-		internal void SaveState(ScriptSettings file, string section)
+		internal void SaveState(DataFile file, string section, CultureInfo culture)
 		{
 			file.SetValue(section, nameof(TotalCalls), TotalCalls);
 			file.SetValue(section, nameof(TotalRepairsDone), TotalRepairsDone);
 			// The killer is only kept while recovery is still running; otherwise 0 is written so a
 			// finished recovery leaves no stale killer on reload.
 			file.SetValue(section, nameof(LastWastedBy), IsRecovering ? LastWastedBy : 0);
-			RecoveryWait.Save(file, section, "RecoveryRemainingMinutes", "RecoveryPeriodMinutes");
+			RecoveryWait.Save(file, section, "RecoveryRemainingMinutes", "RecoveryPeriodMinutes", culture);
 		}
 	}
 }

@@ -2541,7 +2541,8 @@ namespace Selvedex.MechanicOnCall {
 							.Call("ExpectsPayback")
 							.End
 
-						// Maximum is the Highest band; its case expects payback unless regard is at the very top and the free-visit odds come up.
+						// Maximum is the Highest band; its case expects payback unless regard is at the very
+						// top and the free-visit odds come up.
 						.Case(RegardLevel.Maximum)
 							.If(c => this.PlayerData.Regard.IsMaximum && this.PlayerData.TestOdds(this.MechanicSpec.OddsOfFreeVisit))
 								.Call("LetsItSlide")

@@ -33,6 +33,7 @@ namespace Selvedex.MechanicOnCall
 
             var insurance=Main.Insurance;
             Policies=new PolicyList(insurance,subject,insurance.MaxPolicies);
+            ReevaluateCredit();
         }
 
         public bool MustAlwaysDeliverToParking => Main.Hacks.DeliveryMode==DeliveryModes.AlwaysToParking;

@@ -20,11 +20,11 @@ namespace Selvedex.ModLib
 			}
 		}
 
-		public GaragePortal(string id, float x, float y, float z, float heading, bool onFoot, float radius = 2.5f)
+		public GaragePortal(string name, float x, float y, float z, float heading, bool onFootOnly, float radius = 2.5f)
 			: base(x, y, z, heading, radius)
 		{
-			Name = id;
-			IsOnFootOnly = onFoot;
+			Name = name;
+			IsOnFootOnly = onFootOnly;
 		}
 	}
 }

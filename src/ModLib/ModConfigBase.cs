@@ -1,3 +1,4 @@
+using System.Globalization;
 using GTA;
 
 namespace Selvedex.ModLib;
@@ -8,6 +9,8 @@ namespace Selvedex.ModLib;
 /// </summary>
 public class ModConfigBase : IModConfig
 {
+    bool IModConfig.DebugMode => false;
+
     bool IModConfig.WriteLogFile => WriteLogFile;
     public bool WriteLogFile;
     
@@ -17,7 +20,7 @@ public class ModConfigBase : IModConfig
     FrameTimerOptions IModConfig.FrameTimerOption => FrameTimerOption;
     public FrameTimerOptions FrameTimerOption;
 
-    public virtual void LoadSettings(ScriptSettings file, string section)
+    public virtual void LoadSettings(DataFile file, string section, CultureInfo culture)
     {
         // The current field value is the default, so keys missing from the file keep the
         // initializer values.
@@ -26,7 +29,7 @@ public class ModConfigBase : IModConfig
         FrameTimerOption = file.GetValue<FrameTimerOptions>(section, nameof(FrameTimerOption), FrameTimerOption);
     }
 
-    public virtual void SaveSettings(ScriptSettings file, string section)
+    public virtual void SaveSettings(DataFile file, string section, CultureInfo culture)
     {
         file.SetValue(section, nameof(WriteLogFile), WriteLogFile);
         file.SetValue(section, nameof(ResetLogFile), ResetLogFile);
