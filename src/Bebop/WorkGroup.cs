@@ -122,7 +122,11 @@ namespace Selvedex.Bebop
 
 			// During a Continue, Has() will not see this worker until the queued change is
 			// applied.
-			this.QueueWorkerListChange(() => { this.WorkersNow.Add(worker); });
+			this.QueueWorkerListChange(() =>
+			{
+				if (!this.WorkersNow.Contains(worker))
+					this.WorkersNow.Add(worker);
+			});
 			return worker;
 		}
 
@@ -257,7 +261,7 @@ namespace Selvedex.Bebop
 						vitalAbortedCount++;
 				}
 
-				return vitalAbortedCount != vitalCount;
+				return vitalCount > 0 && vitalAbortedCount == vitalCount;
 			}
 		}
 		public bool IsPaused => false;
