@@ -100,6 +100,7 @@ namespace Selvedex.Bebop
         public Worker Create(WorkerAction action)
         {
             var worker = new Worker() { Output = Output };
+            NewWorkerAction?.Invoke(worker, this);
             action?.Invoke(worker);
             return worker;
         }
