@@ -364,6 +364,8 @@ namespace Selvedex.Bebop
 				{
 					// Preframe:
 					int thisStepIndex = NextStepIndex;
+					if (thisStepIndex >= _StepCount)
+						break;
 					ProgramCommand command = Steps[thisStepIndex];
 					STEP_AGAIN = false;
 					HOLD = false;
@@ -717,6 +719,13 @@ namespace Selvedex.Bebop
 				if (IsAborted == true)
 					return;
 
+				if (dynamicInvocation == null)
+				{
+					NextStepIndex++;
+					STEP_AGAIN = true;
+					return;
+				}
+
 				// A local target is called like a procedure call and not sent to the queue.
 				if (dynamicInvocation.IsLocalCall)
 				{
@@ -777,7 +786,7 @@ namespace Selvedex.Bebop
 			if (IsAborted == true)
 				return;
 
-			int handle = MakeAsyncExternalCallRequest(dynamicInvocation);
+			int handle = dynamicInvocation == null ? -1 : MakeAsyncExternalCallRequest(dynamicInvocation);
 			if (handle != -1)
 				call.AwaitableHandleTarget?.Invoke(Continuity, handle);
 
