@@ -86,10 +86,9 @@ namespace Selvedex.Bebop
 
             this.InitialElapsed = Timekeeper.Elapsed;
 
-            // This moves only the start back, so Elapsed includes the earlier time. The target is
-            // still now plus the full Length, so earlier time never shortens the wait. For
-            // example, with the clock at 50, 3 already elapsed and a length of 10, Elapsed reads 3
-            // and the timeout ends after 60.
+            // This moves the start back, so Elapsed includes the earlier time and the target comes
+            // that much sooner. For example, with the clock at 50, 3 already elapsed and a length
+            // of 10, Elapsed reads 3 and the timeout ends after 57.
             if (this.activateWithElapsed != 0)
             {
                 this.InitialElapsed -= this.activateWithElapsed;
@@ -98,7 +97,7 @@ namespace Selvedex.Bebop
                 this.activateWithElapsed = 0;
             }
 
-            this.TargetElapsed = Timekeeper.Elapsed + this.Length;
+            this.TargetElapsed = this.InitialElapsed + this.Length;
 
             this.isActivated = true;
         }

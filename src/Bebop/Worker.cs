@@ -1712,7 +1712,7 @@ namespace Selvedex.Bebop
 					if (length > 0)
 					{
 						// Both the length and the starting value are set to the interval, so it
-						// starts full and the first check waits a whole interval.
+						// starts full and the first check after it arms passes.
 						var timer = new IFS.Timeout(this, length, length);
 						cframe.Intervals.Add(index, timer);
 					}

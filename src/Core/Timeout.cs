@@ -70,7 +70,7 @@ namespace Selvedex.Core
             }
 
             // Example: clock 10 and Length 3 give a target of 13.
-            this.TargetElapsed = this.Timekeeper.Elapsed + this.Length;
+            this.TargetElapsed = this.InitialElapsed + this.Length;
             this.isActivated = true;
         }
 
