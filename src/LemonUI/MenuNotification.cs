@@ -48,7 +48,7 @@ namespace Selvedex.LemonUI
             switch (type)
                   {
                       case MenuNotificationType.Default:
-                      case MenuNotificationType.Warning:
+                      case MenuNotificationType.Info:
                           Audio.PlaySoundFrontendAndForget("INFO",  "HUD_FRONTEND_DEFAULT_SOUNDSET");
                       break;
                       case MenuNotificationType.Error:

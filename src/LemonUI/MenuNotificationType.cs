@@ -14,6 +14,5 @@ namespace Selvedex.LemonUI
         Default = 0,
         Info,
         Error,
-        Warning,
     }
 }
