@@ -1470,13 +1470,18 @@ namespace Selvedex.MechanicOnCall
          }
 
          // Here vehicle holds whatever TryFindVehicleInWorld wrote to its out parameter on the
-         // failed search above, and its Position is read for the zone name.
+         // failed search above; when it is missing, the last known position gives the zone name.
          if (policy.IsPersisted && this.Main.LockedVehicles.Database.Has(policy))
          {
+            Boolean hasVehicle = vehicle != null && vehicle.Exists();
+            Vector3 position = hasVehicle ? vehicle.Position : policy.LastKnownPosition;
             this.Main.ShowHelp(
-               $"Your ~b~{policy.VehicleSummary}~s~ is in the {World.GetZoneLocalizedName(vehicle.Position)} area.", -1, BeepType.Info);
+               $"Your ~b~{policy.VehicleSummary}~s~ is in the {World.GetZoneLocalizedName(position)} area.", -1, BeepType.Info);
             policy.ClaimCount++;
-            policy.UpdateTracking(vehicle);
+            if (hasVehicle)
+            {
+               policy.UpdateTracking(vehicle);
+            }
             return true;
          }
 
