@@ -990,7 +990,7 @@ namespace Selvedex.MechanicOnCall
 					ClearPlaceholderBlip(entry);
 
 					// check to see if the vehicle has already been restored in the world (i.e. it's a player vehicle)
-					if (!entry.IsKnownAndExtant() && !entry.FindInWorld(out _))
+					if (!entry.IsKnownAndExtant() && !curQueue.ContainsKey(entry) && !entry.FindInWorld(out _))
 					{
 						// Failed to find the vehicle in the world, so it must be spawned
 						int modelHash = (int)entry.ModelHash;
