@@ -308,8 +308,8 @@ namespace Selvedex.MechanicOnCall
             };
             DrivingSpeed = 20.0f;
             DrivingStylePreset = DrivePreset.Aggressive;
-            // DrivingStyle is assigned from the preset only here, so changing DrivingStylePreset
-            // afterwards, including in LoadSettings, does not update DrivingStyle or DeliveryStyle
+            // DrivingStyle is assigned from the preset here and again in LoadSettings, so changing
+            // DrivingStylePreset anywhere else does not update DrivingStyle or DeliveryStyle
             // by itself.
             DrivingStyle = DrivingStylePreset;
             DeliveryStylePreset = DrivePreset.Normal;
@@ -335,8 +335,12 @@ namespace Selvedex.MechanicOnCall
 
             string[] options = TextMessages[key];
 
-            // A single option skips the random draw and is always returned. An empty array falls
-            // through to the indexer.
+            // A single option skips the random draw and is always returned. An empty array returns
+            // null, the same as an unknown key.
+            if (options.Length == 0)
+            {
+                return null;
+            }
             if (options.Length == 1) // just one item, no need to incur the overhead
             {
                 return options[0];
@@ -504,6 +508,8 @@ namespace Selvedex.MechanicOnCall
             DespawnInfo.Radius = file.GetValue(section, "DespawnRadius", DespawnInfo.Radius);
             DrivingStylePreset = file.GetValue(section, "DrivingStylePreset", DrivingStylePreset);
             DeliveryStylePreset = file.GetValue(section, "DeliveryStylePreset", DeliveryStylePreset);
+            DrivingStyle = DrivingStylePreset;
+            DeliveryStyle = DeliveryStylePreset;
             CreditLimits[RegardLevel.Highest] = file.GetValue(section, "CreditLimit_Highest",
                                                               CreditLimits[RegardLevel.Highest]);
             CreditLimits[RegardLevel.High] = file.GetValue(section, "CreditLimit_High",
@@ -576,8 +582,7 @@ namespace Selvedex.MechanicOnCall
                                 select sec)
             {
                 // The count key drives the array size, so a count of 0 stores an empty array for
-                // that message key. GetTextMessage would then pass an upper bound of 0 to
-                // Random.Next and index past the end.
+                // that message key. GetTextMessage then returns null for that key.
                 int count = file.GetValue(section, key, 0);
                 string[] opts = new string[count];
                 string msgKey = key.Substring(txtMsgPrefix.Length);
