@@ -1170,7 +1170,7 @@ namespace Selvedex.MechanicOnCall {
 
 				if (this.Mechanic == null) {
 					Main.ShowMessage("Failed to spawn " + MechanicSpec.Name + "~w~. ~w~Please try again.");
-					this.MechanicVehicle.Delete();
+					this.MechanicVehicle?.Delete();
 				}
 
 				return false;
