@@ -241,9 +241,10 @@ namespace Selvedex.MechanicOnCall
 			CreditLimit = file.GetValue(section, "CreditLimit", CreditLimit);
 			Debt = file.GetValue(section, "Debt", Debt);
 			
-			// A "LastBill0" key marks the single-bill layout, which is read as a one-entry
-			// history. Otherwise indexed BillHistory entries are read until the first gap.
-			if (file.ContainsKey(section, "LastBill0"))
+			// A "LastBill0" key without a "BillHistory00" key marks the single-bill layout, which is
+			// read as a one-entry history. Otherwise indexed BillHistory entries are read until the
+			// first gap.
+			if (file.ContainsKey(section, "LastBill0") && !file.ContainsKey(section, "BillHistory00"))
 			{
 				string bill = file.GetChunkedBase64String(section, "LastBill", "") ?? "";
 				BillHistory.Clear();
