@@ -13,8 +13,8 @@ namespace Selvedex.MechanicOnCall
         internal bool IsMinimum=>Value==1;
         internal bool IsMaximum=>Value==100;
         /// <summary>
-        /// Clamps to 1..100; callers cast sums to sbyte first, so a sum above 127 wraps before
-        /// clamping.
+        /// Clamps to 1..100; the Level setter casts its sum to sbyte first, so a sum above 127
+        /// would wrap before clamping.
         /// </summary>
         internal sbyte getBoundedValue(sbyte value) => Math.Min(Math.Max(value,Minimum),Maximum);
         internal RegardLevel Level 
@@ -67,7 +67,7 @@ namespace Selvedex.MechanicOnCall
             {
                 return Level;
             }
-            Value=getBoundedValue((sbyte)(Value+amount));
+            Value=(sbyte)Math.Min(Math.Max(Value+amount,(int)Minimum),(int)Maximum);
             return Level;
         }
     }
