@@ -51,9 +51,10 @@ namespace Selvedex.ModLib
             // become 11.
             double heading1 = Math.Ceiling(entity.ForwardVector.ToHeading());
             double heading2 = Math.Ceiling(entity.Position.HeadingToward(position));
-            // No wrap-around is handled: headings 359.5 and 0.2 round to 360 and 1, which differ
-            // by 359.
-            return Math.Abs(heading1 - heading2) <= withinDegrees;
+            // Wrap-around is handled: headings 359.5 and 0.2 round to 360 and 1, which differ
+            // by 1.
+            double difference = Math.Abs(heading1 - heading2) % 360.0;
+            return Math.Min(difference, 360.0 - difference) <= withinDegrees;
         }
 
         /// <summary>
