@@ -10,7 +10,7 @@ namespace Selvedex.ModLib
 		/// Compares against the current player's model on every read, so switching characters
 		/// changes the result.
 		/// </summary>
-		public bool IsOfPlayer => SubjectModel == Game.Player.Character.Model.Hash;
+		public bool IsOfPlayer => SubjectModel == (uint)Game.Player.Character.Model.Hash;
 		public abstract void Load(DataFile file, string section);
 		public abstract void Save(DataFile file, string section);
 		public bool IsMarkedToSave { get; private set; } = false;
