@@ -18,7 +18,7 @@ namespace Selvedex.ModLib
     {
         public readonly uint SubjectModel;
 
-        public bool IsOfPlayer => SubjectModel == Game.Player.Character.Model.Hash;
+        public bool IsOfPlayer => SubjectModel == (uint)Game.Player.Character.Model.Hash;
 
         public PlayerDataProto(uint subject)
         {
