@@ -98,12 +98,13 @@ namespace Selvedex.ModLib
         public void Update(float distance)
         {
             UpdateCount++;
-            // LastDistance is never updated here, so each distance is compared with the value set
-            // by Activate(), not with the previous update.
+            // Each distance is compared with the previous update, or with the value set by
+            // Activate() on the first update.
             if (distance < LastDistance)
             {
                 UpdatesHotter++;
             }
+            LastDistance = distance;
         }
 
         public void CreateBlip(Vector3 position, string name = null)
