@@ -27,11 +27,17 @@ public sealed class SystemFrameTimer : IFrameTimer
 
 	public float LastELapsed;
 
+	private readonly Stopwatch _watch = Stopwatch.StartNew();
+
+	private double _lastWatchMillis;
+
 	public float Capture()
 	{
 		var now = DateTime.Now.Ticks / (double)TimeSpan.TicksPerMillisecond;
-		// The delta follows the wall clock, so a change to the system clock shows up as a jump.
-		LastELapsed = (float)(now - Now);
+		// The delta follows the stopwatch, so a change to the system clock does not affect it.
+		var watchMillis = _watch.Elapsed.TotalMilliseconds;
+		LastELapsed = (float)(watchMillis - _lastWatchMillis);
+		_lastWatchMillis = watchMillis;
 		Now = now;
 		return LastELapsed;
 	}
