@@ -196,7 +196,7 @@ namespace Selvedex.Tests
 				s.Wait(2500);
 				Assert.True(s.Saw("[subtitle] Warning: Roxie won't wait forever.", mark));
 				Assert.False(s.Saw("lost patience", mark));
-				s.Wait(4000); // the countdown runs from the warning
+				s.Wait(1000); // patience runs out 3 s after it starts, the warning included
 				Assert.True(s.Saw("[subtitle] Roxie ~r~lost patience~s~.", mark));
 				Assert.True(s.Saw("[text] Roxie's regard -5", mark));
 				Assert.True(s.Saw("Payment Menu: closed", mark));
@@ -342,7 +342,7 @@ namespace Selvedex.Tests
 				World.CreateVehicle(new Model("blista"), car.Position + new Vector3(-2.5f, 2.3f, 0f), 0f);
 				s.Wait(3000);
 				Assert.True(s.Saw("[help] The front-left of your vehicle is blocked.", mark));
-				s.Wait(8000); // the 7 s countdown runs from the warning, while the mechanic is on the way
+				s.Wait(8000); // the 7 s countdown, warning included, runs while the mechanic is on the way
 				Assert.True(s.Saw("[help] Roxie was blocked from continuing.", mark));
 				Assert.True(s.Saw("[text] Roxie's regard -1", mark));
 				s.Wait(8000);

@@ -182,9 +182,6 @@ public sealed class TimeoutState : ContinuousState
         if (Timeout.Elapsed >= WarnAfter)
         {
             WarningGiven = true;
-            // Resetting the timeout after the warning restarts the countdown from zero, extending
-            // the total time by the elapsed amount.
-            Timeout.Reset();
             return true;
         }
 
