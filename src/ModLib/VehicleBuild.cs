@@ -299,10 +299,10 @@ namespace Selvedex.ModLib {
             for(int extraIndex = 1; extraIndex < 17; extraIndex++) {
                 if(Function.Call<bool>(Hash.DOES_EXTRA_EXIST, v.Handle, extraIndex)) {
                     bool extraInstalled = Function.Call<bool>(Hash.IS_VEHICLE_EXTRA_TURNED_ON, v.Handle, extraIndex);
-                    // Throws KeyNotFoundException when the live vehicle has an extra that this
-                    // build holds no entry for, such as one loaded from a section with no matching
-                    // Extra_ key.
-                    if(build.Extras[extraIndex] != extraInstalled) return 400 + extraIndex;
+                    // An extra on the live vehicle that this build holds no entry for, such as one
+                    // loaded from a section with no matching Extra_ key, is reported as a
+                    // difference.
+                    if(!build.Extras.TryGetValue(extraIndex, out bool buildExtraInstalled) || buildExtraInstalled != extraInstalled) return 400 + extraIndex;
                 }
             }
             if(build.IsConvertible != v.IsConvertible) return 34;
