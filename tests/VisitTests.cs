@@ -78,6 +78,20 @@ namespace Selvedex.Tests
 		}
 
 		[Fact]
+		public void AnEmptyGroupOfTextsSendsNoneAndTheMechanicStillComes()
+		{
+			using (var s = new ScriptSession("[Mechanic]\nTxtMsg_Count_OnTheWay=0\n"))
+			{
+				DamagedCar();
+				int mark = s.Mark();
+				s.MainMenu(0);
+				s.Wait(3000);
+				Assert.True(s.Saw("[blip] added \"Roxie the Mechanic\"", mark));
+				s.AssertNoErrors();
+			}
+		}
+
+		[Fact]
 		public void PayNowTakesTheBillFromTheCashAndPaysTheMechanic()
 		{
 			using (var s = new ScriptSession())

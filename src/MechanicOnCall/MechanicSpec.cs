@@ -355,6 +355,9 @@ namespace Selvedex.MechanicOnCall
             if (!TextMessages.ContainsKey(key))
                 return null;
             var options = TextMessages[key];
+            // An empty group returns null, the same as an unknown key.
+            if (options.Length == 0)
+                return null;
             // A single-entry group skips the random draw and always returns that entry.
             if (options.Length == 1)
                 return options[0];
@@ -491,10 +494,11 @@ namespace Selvedex.MechanicOnCall
             WorkLengthBike = file.GetValue<int>(section, "WorkLengthBike", WorkLengthBike, culture);
             SpawnInfo.Radius = file.GetValue<float>(section, "SpawnRadius", SpawnInfo.Radius, culture);
             DespawnInfo.Radius = file.GetValue<float>(section, "DespawnRadius", DespawnInfo.Radius, culture);
-            // Only the presets are loaded; DrivingStyle and DeliveryStyle are set from them in the
-            // constructor, so changing a preset here does not by itself change those flag fields.
+            // The flag fields follow the loaded presets, as they do in the constructor.
             DrivingStylePreset = file.GetValue<DrivingStylePresets>(section, "DrivingStylePreset", DrivingStylePreset);
             DeliveryStylePreset = file.GetValue<DrivingStylePresets>(section, "DeliveryStylePreset", DeliveryStylePreset);
+            DrivingStyle = (VehicleDrivingFlags)DrivingStylePreset;
+            DeliveryStyle = (VehicleDrivingFlags)DeliveryStylePreset;
             // Each regard level must already have an entry, because the current value is read as
             // the fallback; removing a level from these dictionaries makes loading throw
             // KeyNotFoundException.

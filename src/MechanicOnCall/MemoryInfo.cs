@@ -50,7 +50,7 @@ namespace Selvedex.MechanicOnCall
 			set => subjectPed = value;
 		}
 
-		public bool IsOfPlayer => SubjectModel == Game.Player.Character.Model.Hash;
+		public bool IsOfPlayer => SubjectModel == (uint)Game.Player.Character.Model.Hash;
 		public string LastBill => BillHistory.Count > 0 ? BillHistory[0] : "";
 
 
