@@ -8,7 +8,7 @@ using static Selvedex.Tests.InsuranceTests;
 
 namespace Selvedex.Tests
 {
-	/// <summary>Garages (issue 12): choosing one, sending a car there, visiting it.</summary>
+	/// <summary>Garages: choosing one, sending a car there, visiting it.</summary>
 	public class GarageTests
 	{
 		// The default garage (Burton - LS Customs): its main and rear (on-foot) entries and exits.

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Selvedex.Tests
 {
-	/// <summary>Insurance policies and claims (issue 11), driven the way a player does.</summary>
+	/// <summary>Insurance policies and claims, driven the way a player does.</summary>
 	public class InsuranceTests
 	{
 		static readonly Vector3 Away = new Vector3(300f, -934f, 30f);

@@ -940,7 +940,7 @@ namespace Selvedex.MechanicOnCall
 			streamingFrame.Next.Clear();
 
 			// Position and interior id are read once and shared by every range check in this pass.
-			Vector3 weenervoir = PlayerCharacter.Position;
+			Vector3 playerPosition = PlayerCharacter.Position;
 			int interior = GTA.Native.Function.Call<int>(GTA.Native.Hash.GET_INTERIOR_FROM_ENTITY, PlayerCharacter.Handle);
 
 			// check streamed-in entries first
@@ -952,7 +952,7 @@ namespace Selvedex.MechanicOnCall
 				{
 					// do nothing
 				}
-				else if (!entry.IsNearbyAndPlacementAvailable(weenervoir, streamRadius, interior))
+				else if (!entry.IsNearbyAndPlacementAvailable(playerPosition, streamRadius, interior))
 				{
 					entry.Despawn();
 					nextStreamout.Add(entry);
@@ -978,7 +978,7 @@ namespace Selvedex.MechanicOnCall
 				{
 					// do nothing
 				}
-				else if (!entry.IsNearbyAndPlacementAvailable(weenervoir, streamRadius, interior))
+				else if (!entry.IsNearbyAndPlacementAvailable(playerPosition, streamRadius, interior))
 				{
 					nextStreamout.Add(entry);
 					SetPlaceholderBlip(entry);
