@@ -76,31 +76,31 @@ namespace Selvedex.ModLib
 
     private EngineDoorIndexOption GetEngineDoorIndex(Vector3 enginePos)
     {
-      EntityBone bone1 = this.Vehicle.Bones["bonnet"];
-      EntityBone bone2 = this.Vehicle.Bones["boot"];
+      EntityBone bonnet = this.Vehicle.Bones["bonnet"];
+      EntityBone boot = this.Vehicle.Bones["boot"];
       // With both lids present, the lid closer to the engine is the one that opens onto it.
-      if (bone1.IsValid && bone2.IsValid)
+      if (bonnet.IsValid && boot.IsValid)
       {
-        double num1 = (double) enginePos.DistanceTo(bone1.Position);
-        float num2 = enginePos.DistanceTo(bone2.Position);
-        return num1 < (double) num2 ? EngineDoorIndexOption.Hood : EngineDoorIndexOption.Trunk;
+        float bonnetDistance = enginePos.DistanceTo(bonnet.Position);
+        float bootDistance = enginePos.DistanceTo(boot.Position);
+        return bonnetDistance < bootDistance ? EngineDoorIndexOption.Hood : EngineDoorIndexOption.Trunk;
       }
-      if (bone1.IsValid)
+      if (bonnet.IsValid)
       {
         // True when the bonnet sits nearer the front than the rear; it counts only if it lies on
         // the engine's side.
-        bool flag = bone1.Position.DistanceTo(this.Vehicle.FrontPosition) < bone1.Position.DistanceTo(this.Vehicle.RearPosition);
-        if (this.Location == EngineLocationType.Front & flag)
+        bool bonnetIsNearFront = bonnet.Position.DistanceTo(this.Vehicle.FrontPosition) < bonnet.Position.DistanceTo(this.Vehicle.RearPosition);
+        if (this.Location == EngineLocationType.Front & bonnetIsNearFront)
           return EngineDoorIndexOption.Hood;
-        return this.Location == EngineLocationType.Rear && !flag ? EngineDoorIndexOption.Hood : EngineDoorIndexOption.None;
+        return this.Location == EngineLocationType.Rear && !bonnetIsNearFront ? EngineDoorIndexOption.Hood : EngineDoorIndexOption.None;
       }
-      if (!bone2.IsValid)
+      if (!boot.IsValid)
         return EngineDoorIndexOption.None;
       // Same rule for a lone boot: it counts only if it lies on the same end as the engine.
-      bool flag1 = bone2.Position.DistanceTo(this.Vehicle.FrontPosition) < bone2.Position.DistanceTo(this.Vehicle.RearPosition);
-      if (this.Location == EngineLocationType.Front & flag1)
+      bool bootIsNearFront = boot.Position.DistanceTo(this.Vehicle.FrontPosition) < boot.Position.DistanceTo(this.Vehicle.RearPosition);
+      if (this.Location == EngineLocationType.Front & bootIsNearFront)
         return EngineDoorIndexOption.Trunk;
-      return this.Location == EngineLocationType.Rear && !flag1 ? EngineDoorIndexOption.Trunk : EngineDoorIndexOption.None;
+      return this.Location == EngineLocationType.Rear && !bootIsNearFront ? EngineDoorIndexOption.Trunk : EngineDoorIndexOption.None;
     }
 
     private EngineDoorHingeType GetEngineDoorHingeType(
@@ -117,9 +117,9 @@ namespace Selvedex.ModLib
         // A lid bone within 1.0 of the engine-side end hinges there, so it opens the opposite way
         // and reports Reverse.
         if (engineLocation == EngineLocationType.Rear)
-          return (double) bone.Position.DistanceTo(this.Vehicle.RearPosition) <= 1.0 ? EngineDoorHingeType.Reverse : EngineDoorHingeType.Normal;
+          return bone.Position.DistanceTo(this.Vehicle.RearPosition) <= 1.0 ? EngineDoorHingeType.Reverse : EngineDoorHingeType.Normal;
         if (engineLocation == EngineLocationType.Front)
-          return (double) bone.Position.DistanceTo(this.Vehicle.FrontPosition) <= 1.0 ? EngineDoorHingeType.Reverse : EngineDoorHingeType.Normal;
+          return bone.Position.DistanceTo(this.Vehicle.FrontPosition) <= 1.0 ? EngineDoorHingeType.Reverse : EngineDoorHingeType.Normal;
       }
       // Non-front, non-rear locations and missing lid bones report no hinge type.
       return EngineDoorHingeType.None;
