@@ -10,8 +10,8 @@ namespace Selvedex.MechanicOnCall
         internal sbyte Value=50;
         internal const sbyte Maximum=100, Minimum=1;
 
-        internal bool IsMinimum=>Value==1;
-        internal bool IsMaximum=>Value==100;
+        internal bool IsMinimum=>Value==Minimum;
+        internal bool IsMaximum=>Value==Maximum;
         /// <summary>
         /// Clamps to 1..100; the Level setter casts its sum to sbyte first, so a sum above 127
         /// would wrap before clamping.
