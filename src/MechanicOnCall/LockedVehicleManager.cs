@@ -144,7 +144,7 @@ namespace Selvedex.MechanicOnCall
 			PlayerCharacter = CharacterWatch.PlayerCharacter;
 			PlayerData = Main.GetPlayerData();
 
-			streamInterval = new LocalTimeout(intervalTime: (double)streamIntervalLength);
+			streamInterval = new LocalTimeout(intervalTime: streamIntervalLength);
 
 			lockZone.SelectionKey = lockCustomKey;
 			lockZone.PromptEnabled = enableLockPrompt;
