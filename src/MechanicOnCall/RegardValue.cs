@@ -13,10 +13,9 @@ namespace Selvedex.MechanicOnCall
         internal bool IsMinimum=>Value==Minimum;
         internal bool IsMaximum=>Value==Maximum;
         /// <summary>
-        /// Clamps to 1..100; the Level setter casts its sum to sbyte first, so a sum above 127
-        /// would wrap before clamping.
+        /// Clamps to 1..100; it takes an int, so a sum above 127 is clamped rather than wrapped.
         /// </summary>
-        internal sbyte getBoundedValue(sbyte value) => Math.Min(Math.Max(value,Minimum),Maximum);
+        internal sbyte getBoundedValue(int value) => (sbyte)Math.Min(Math.Max(value,Minimum),Maximum);
         internal RegardLevel Level 
         {
             get 
@@ -67,7 +66,7 @@ namespace Selvedex.MechanicOnCall
             {
                 return Level;
             }
-            Value=(sbyte)Math.Min(Math.Max(Value+amount,(int)Minimum),(int)Maximum);
+            Value=getBoundedValue(Value+amount);
             return Level;
         }
     }
